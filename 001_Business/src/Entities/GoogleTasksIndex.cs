@@ -1,0 +1,14 @@
+namespace Business.Entities
+{
+    /// <summary>
+    /// Holder for a single TasksRoot.
+    /// </summary>
+    public class GoogleTasksIndex
+    {
+        public TasksRoot t;
+
+        public GoogleTasksIndex()
+        {
+        }
+    }
+}

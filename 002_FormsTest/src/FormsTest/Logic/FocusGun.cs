@@ -1,0 +1,41 @@
+using System.Threading;
+using System.Windows.Forms;
+
+namespace FormsTest.Logic
+{
+    public class FocusGun
+    {
+        private bool _isRunning;
+        private int _times;
+        private int _ms;
+        private Form _form;
+
+        public FocusGun(Form form)
+        {
+            _form = form;
+        }
+
+        public void Start(int ms, int times)
+        {
+            _times = times;
+            _ms = ms;
+
+            Thread t = new Thread(Executer);
+            t.Start();
+        }
+
+        private void Executer()
+        {
+            // A times value of zero or less means nothing runs; each pass sleeps ms before raising
+            // the form.
+            for(int i = 0; i < _times; i ++)
+            {
+                Thread.Sleep(_ms);
+                // Invoke blocks this worker thread until BringToFront has run on the UI thread,
+                // and it throws once the form's handle is gone.
+                _form.Invoke(new MethodInvoker(_form.BringToFront));
+            }
+        }
+
+    }
+}
