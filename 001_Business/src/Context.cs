@@ -32,9 +32,8 @@ namespace Business
         static Context()
         {
             Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
-            // CodeBase is a file URI; after GetDirectoryName the text starts with "file:\", which
-            // is removed to leave a plain local path.
-            Context.ConfigPath = Path.GetDirectoryName(assembly.GetName().CodeBase).Replace("file:\\", "");
+            // The folder of this assembly as a plain local path.
+            Context.ConfigPath = Path.GetDirectoryName(new Uri(assembly.GetName().CodeBase).LocalPath);
             Context.AppPath = Context.ConfigPath;
         }
 

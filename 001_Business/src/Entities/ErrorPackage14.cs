@@ -49,8 +49,7 @@ namespace Business.Entities
             StringBuilder sb = new StringBuilder();
             using (StringWriter s = new System.IO.StringWriter(sb))
             {
-                // The serializer is built for typeof(ErrorPackage), not for this class.
-                XmlSerializer ser = new XmlSerializer(typeof(ErrorPackage));
+                XmlSerializer ser = new XmlSerializer(GetType());
                 ser.Serialize(s, this);
                 s.Close();
             }

@@ -45,6 +45,7 @@ namespace Business.Entities
 
         [JsonIgnore]
         public OutlookId OutlookId;
+        [XmlIgnore, JsonIgnore, NonSerialized] public object OutlookTask;
 
         [JsonIgnore]
         public bool IsDirtyInOutlook;

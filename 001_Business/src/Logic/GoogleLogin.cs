@@ -77,7 +77,37 @@ namespace Business.Logic
             IsGoogleAppsAccount = isGoogleApps;
         }
 
-        public enum LoginResult { Ok, WrongUsernameOrPass, NonExistingDomain, TuringTest, RefreshTokenInvalid, NoTokenStored, Unknown };
+        public enum LoginResult { Ok, WrongUsernameOrPass, NonExistingDomain, TuringTest, RefreshTokenInvalid, NoTokenStored, Unknown,
+            OK = Ok, Success = Ok, WrongPassword = WrongUsernameOrPass, AccountNotFound = WrongUsernameOrPass, BadAuthentication = WrongUsernameOrPass,
+            DomainNotFound = NonExistingDomain, DomainCheckFailed = NonExistingDomain, TuringTestRequired = TuringTest, TuringVerificationRequired = TuringTest,
+            CaptchaDetected = TuringTest, TokenInvalid = RefreshTokenInvalid, OAuthLoginError = RefreshTokenInvalid, NoRefreshToken = NoTokenStored, OAuthNoToken = NoTokenStored };
+
+        private static string _googleBaseUrl;
+
+        /// <summary>
+        /// One address standing in for every Google host: the login pages, mail.google.com, the
+        /// Tasks API and the OAuth endpoints. Null or empty keeps Google's own addresses. The
+        /// programs set it at start from the GOOGLE_BASE_URL environment variable.
+        /// </summary>
+        public static string GoogleBaseUrl
+        {
+            get { return _googleBaseUrl; }
+            set
+            {
+                if (string.IsNullOrEmpty(value))
+                    return;
+                _googleBaseUrl = value.TrimEnd('/');
+                GoogleApi.MailGoogleComUrl = _googleBaseUrl;
+                Google.Apis.Tasks.v1.TasksService.BaseUri = _googleBaseUrl + "/tasks/v1/";
+                Google.Apis.Authentication.OAuth2.GoogleAuthenticationServer.Description = Google.Apis.Authentication.OAuth2.GoogleAuthenticationServer.DescriptionFor(_googleBaseUrl);
+            }
+        }
+
+        private static string AtServer(string url)
+        {
+            return _googleBaseUrl == null ? url : url.Replace("https://www.google.com", _googleBaseUrl);
+        }
+
         /// <summary>
         /// Stores the credentials in Email and Passwd, which the parameterless Login reads when it
         /// builds the post data.
@@ -118,6 +148,7 @@ namespace Business.Logic
             {
                 postGoogleLoginUrl = string.Format(AppsLoginPostUrl, GoogleAppsDomain);
             }
+            postGoogleLoginUrl = AtServer(postGoogleLoginUrl);
                         
             WebHeaderCollection headers = new WebHeaderCollection();
             // Cookies set while fetching the form are sent back with the post.
@@ -647,6 +678,7 @@ namespace Business.Logic
             {
                 postGoogleLoginUrl = string.Format(AppsLoginFormUrl, GoogleAppsDomain);
             }
+            postGoogleLoginUrl = AtServer(postGoogleLoginUrl);
 
             _httpLog = _errorPackage.AddNewHttpLog(postGoogleLoginUrl, 0);
 

@@ -272,6 +272,9 @@ namespace Business.Logic
 
             var request = _service.Tasks.Move(taskToMove.ListId, taskToMove.id);
             request.Previous = priorTaskId;
+            // A subtask stays under its parent; the list id as parent means the top level.
+            if (parentId != taskToMove.ListId)
+                request.Parent = parentId;
             
 
             var result = request.Fetch();

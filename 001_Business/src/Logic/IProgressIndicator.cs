@@ -28,7 +28,10 @@ namespace Business.Entities
         [EnumMember]Success,
         [EnumMember]Warning,
         [EnumMember]MinorError,
-        [EnumMember]Error
+        [EnumMember]Error,
+        [EnumMember]ItemFailed,
+        [EnumMember]Critical,
+        [EnumMember]FatalError
     }
 
     /// <summary>
@@ -50,7 +53,8 @@ namespace Business.Entities
         [EnumMember]DeleteDuplicate,
         [EnumMember]UniqifyDuplicate,
         [EnumMember]FetchNewIds,
-        [EnumMember]Other
+        [EnumMember]Other,
+        [EnumMember]FolderCheck
     }
 
     /// <summary>
@@ -69,6 +73,7 @@ namespace Business.Entities
     public enum SyncDirection
     {
         [EnumMember]GoogleToOutlook,
-        [EnumMember]OutlookToGoogle
+        [EnumMember]OutlookToGoogle,
+        [EnumMember]NoSync
     }
 }

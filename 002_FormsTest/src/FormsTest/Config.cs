@@ -145,6 +145,9 @@ namespace FormsTest
 
         public void SetProxySettingsToBusinessLayer()
         {
+            // A domain other than Google's own stands in for mail.google.com, e.g. a forwarding proxy.
+            if (!string.IsNullOrEmpty(GoogleTasksDomain) && GoogleTasksDomain != GoogleApi.MailGoogleComHostDefault)
+                GoogleApi.MailGoogleComUrl = GoogleTasksDomain;
             // Clearing the proxy to null also drops any proxy set by an earlier call.
             if (!IsUsingProxy)
             {

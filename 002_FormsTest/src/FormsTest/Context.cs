@@ -7,6 +7,7 @@ using FormsTest.Logic;
 using Business.Entities;
 using Microsoft.Office.Interop.Outlook;
 using EvvoMex.Core;
+using EvvoMex.Json;
 using Business.Logic;
 using Application=System.Windows.Forms.Application;
 using Label=System.Windows.Forms.Label;

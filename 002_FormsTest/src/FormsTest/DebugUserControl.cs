@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Business.Entities;
 using System.Xml.Serialization;
 using System.IO;
-using DesktopBusiness;
 using Business;
 
 namespace FormsTest

@@ -527,7 +527,7 @@ namespace FormsTest
             // ErrorPackage is null for forms shown through the message-only paths; their report
             // group is hidden, so this runs only for package-based forms.
             string data = ObjectStreamer.ObjectToString(ErrorPackage);
-            string version = "TorsaRio " + Context.GetAssemblyVersion();
+            string version = "TorsaRio " + Business.Context.GetAssemblyVersion();
             client.PostError(version, data, ErrorPackage.ExceptionMessage, ErrorPackage.Email, ErrorPackage.ContactMe);
             
         }

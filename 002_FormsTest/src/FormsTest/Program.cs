@@ -33,6 +33,9 @@ namespace FormsTest
                 bool daemonMode = (argv.Length > 0 && argv[0] == "-d");
                 bool foreGroundMode = (argv.Length > 0 && argv[0] == "-f");
 
+                // Points every Google address at the stand-in server when the start command names one.
+                Business.Logic.GoogleLogin.GoogleBaseUrl = Environment.GetEnvironmentVariable("GOOGLE_BASE_URL");
+
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
 

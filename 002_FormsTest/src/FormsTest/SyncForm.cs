@@ -4,14 +4,11 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Timers;
 using System.Windows.Forms;
-using AbstractEntities;
 using Business.Logic;
-using DesktopBusiness.Logic.SaaSClient;
 using FormsTest.Entities;
 using FormsTest.Forms;
 using FormsTest.Logic;
 using FormsTest.ViewModels;
-using BrademexSoftware.Utilities;
 using System.Collections;
 using Business.Entities;
 

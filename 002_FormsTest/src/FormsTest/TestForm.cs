@@ -14,6 +14,7 @@ using FormsTest.Forms;
 using FormsTest.Logic;
 using FormsTest.LicenseService;
 using EvvoMex.Core;
+using EvvoMex.Json;
 using System.Security.Permissions;
 using Newtonsoft.Json;
 

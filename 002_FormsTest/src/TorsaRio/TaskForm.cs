@@ -15,7 +15,6 @@ using TorsaRio.UserControls;
 using TorsaRio.Entities;
 using Microsoft.Win32;
 using Business;
-using TorsaRio.Extensions;
 namespace TorsaRio
 {
     public class TaskForm : Form
@@ -49,6 +48,8 @@ namespace TorsaRio
             _pagingButtons = new List<Button>();
             GetEditForm();
             this.Menu = null;
+            // Full screen without borders as on the device, so Width and Height are the client area.
+            this.FormBorderStyle = FormBorderStyle.None;
         }
 
         /// <summary>
@@ -486,7 +487,7 @@ namespace TorsaRio
             }
             else
             {
-                _google = new GoogleApi(new TorsaRio.Entities.JsonApi(), MobileContext.Config.Cookies, MobileContext.Config.GoogleAppsDomainOrNull);
+                _google = new GoogleApi(new EvvoMex.Json.JsonApi(), MobileContext.Config.Cookies, MobileContext.Config.GoogleAppsDomainOrNull);
             }
             if (_google != null)
             {
@@ -674,11 +675,11 @@ namespace TorsaRio
 
             if (Business.Context.JsonApi == null)
             {
-                Business.Context.JsonApi = new TorsaRio.Entities.JsonApi();
+                Business.Context.JsonApi = new EvvoMex.Json.JsonApi();
             }
             if (MobileContext.Config == null)
             {
-                MobileContext.Config = Business.Entities.Config.Load();
+                MobileContext.Config = Config.Load();
             }
             _outlook = new MobileOutlookApi();
             SetSizeFactor();
@@ -894,11 +895,6 @@ namespace TorsaRio
         {
             LoginAndSync(true);
         }
-        private void DebugMenuItem_Click(object sender, EventArgs e)
-        {
-            Main main = new Main();
-            main.Show();
-        }
 
         private void LogMenuItem_Click(object sender, EventArgs e)
         {
@@ -938,7 +934,7 @@ namespace TorsaRio
             {
                 listName = GetCurrentListName(); 
                 TaskList tl = _root.GetListByName(listName);
-                tl.Add(args.Task);
+                tl.AddTask(args.Task);
                 args.Task.Ordinal = tl.GetMaxOrdinal() + 100;
                 CheckTaskControl tc = InsertListControl(_currentListControl, args.Task);
                 tc.IsSelected = true;
@@ -1110,7 +1106,7 @@ namespace TorsaRio
         }
         void Minimize()
         {
-            ShowWindow(this.Handle, SW_MINIMIZED);
+            WindowState = FormWindowState.Minimized;
         }
         private delegate void SyncWorkCompleteHandler(Exception ex);
 

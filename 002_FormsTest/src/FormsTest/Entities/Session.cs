@@ -12,8 +12,8 @@ using Business;
 using Business.Entities.Config;
 using FormsTest.Logic;
 using FormsTest.Forms;
-using EvvoMex.Core.WebResult;
 using EvvoMex.Core;
+using EvvoMex.Json;
 using System.Diagnostics;
 
 namespace FormsTest.Entities

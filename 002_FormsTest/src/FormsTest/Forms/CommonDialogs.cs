@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using FormsTest.Logic;
 using Business;
 using System.Diagnostics;
-using DesktopBusiness;
 using Business.Entities;
 using Business.Logic;
 using FormsTest.Entities;
@@ -71,7 +70,7 @@ namespace FormsTest.Forms
                 string text = "Unable to connect to Google. Please check your Internet connection";
                 // The proxy hint is appended only when a proxy is configured, so users without one
                 // are not sent to irrelevant settings.
-                if (Context.Proxy != null)
+                if (Business.Context.Proxy != null)
                 {
                     text += " and proxy settings in the connections tab.";
                 }
@@ -321,7 +320,7 @@ namespace FormsTest.Forms
                 return;
             }
 
-            if (!result.IsMinimumVersion(Context.GetAssemblyVersion()))
+            if (!result.IsMinimumVersion(Business.Context.GetAssemblyVersion()))
             {
                 // Throttles the prompt to once per 24 hours; the timestamp is saved before the
                 // dialog opens so a crash or close while it is shown still counts.

@@ -743,7 +743,7 @@ namespace FormsTest.Logic {
             }
 
             if (parentObj != null) {
-                Marshal.ReleaseComObject(parentObj);
+                if (Marshal.IsComObject(parentObj)) Marshal.ReleaseComObject(parentObj);
             }
 
             if (storeId != null) {
@@ -922,17 +922,17 @@ namespace FormsTest.Logic {
             /// access to it fails.
             /// </summary>
             public virtual void Close(TaskItem task) {
-                Marshal.ReleaseComObject(task);
+                if (Marshal.IsComObject(task)) Marshal.ReleaseComObject(task);
             }
 
             public virtual void SaveAndClose(TaskItem task) {
                 task.Save();
-                Marshal.ReleaseComObject(task);
+                if (Marshal.IsComObject(task)) Marshal.ReleaseComObject(task);
             }
 
             public virtual void SaveAndClose(MailItem mail) {
                 mail.Save();
-                Marshal.ReleaseComObject(mail);
+                if (Marshal.IsComObject(mail)) Marshal.ReleaseComObject(mail);
             }
 
             public virtual object GetItemFromId(OutlookId outlookId) {

@@ -29,7 +29,7 @@ namespace FormsTest.Logic
         private void worker_DoWork(object sender, DoWorkEventArgs e)
         {
             // This simulates a network failure on the worker thread.
-            if (Context.DebugThrowWebException)
+            if (Business.Context.DebugThrowWebException)
                 throw new System.Net.WebException("Debug test exception");
 
             KeyDataObject obj = (KeyDataObject)e.Argument;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Microsoft.WindowsMobile.PocketOutlook;
 using Business.Entities;
-using Business.Context;
 using System.Globalization;
 using Business.Logic;
 using Task = Microsoft.WindowsMobile.PocketOutlook.Task;
@@ -82,7 +81,7 @@ namespace TorsaRio.Entities
             gTask.notes = task.Body;
             gTask.TaskDate = task.DueDate;
             gTask.completed = task.Complete;
-            gTask.OutlookId = task.ItemId.ToString();
+            gTask.OutlookId = new OutlookId(task.ItemId.ToString(), null);
             gTask.OutlookTask = _oTask;
 
             string googleId = GetProperty(task, GoogleTaskId);
@@ -188,7 +187,7 @@ namespace TorsaRio.Entities
             string snapShotString = GetProperty(task, TaskSnapshot);
             if (!String.IsNullOrEmpty(snapShotString))
             {                
-                var gSnapshot = JsonApi.Deserialize<Business.Entities.Task>(snapShotString);
+                var gSnapshot = Business.Context.JsonApi.Deserialize<Business.Entities.Task>(snapShotString);
                 if (setFromGoogleTask)
                 {
                     gTask.LastModified = gSnapshot.LastModified;
@@ -338,7 +337,7 @@ namespace TorsaRio.Entities
         public void SetSnapshot(Business.Entities.Task task, bool save)
         {
             Task outlookTask = (Task)task.OutlookTask;
-            var serTask = JsonApi.Serialize(task);
+            var serTask = Business.Context.JsonApi.Serialize(task);
             SetProperty(outlookTask, TaskSnapshot, serTask);
             if (save) outlookTask.Update();
         }
@@ -463,7 +462,7 @@ namespace TorsaRio.Entities
                     }
                     tasksRoot.lists.Add(taskList);
                 }
-                taskList.Add(gTask);
+                taskList.AddTask(gTask);
                 // A list first created without a stored id adopts the first stored ListId found
                 // among its tasks.
                 if (!taskList.HasGoogleId)
@@ -549,6 +548,80 @@ namespace TorsaRio.Entities
         public void ClearOutlookTaskIdsInNonSyncedLists()
         {
 
+        }
+
+        public void DeleteTask(Business.Entities.Task task)
+        {
+            DeleteTask(task.OutlookTask);
+        }
+
+        public bool ExistsItemWithGoogleId(string id)
+        {
+            return ExistsGoogleTask(id);
+        }
+
+        /// <summary>
+        /// The device has one task store, so every task is always fetched.
+        /// </summary>
+        public Business.Entities.TasksRoot GetOutlookTasks(bool forceGetAll)
+        {
+            return GetOutlookTasks();
+        }
+
+        public Business.Entities.Task GetTask(OutlookId outlookId)
+        {
+            var task = GetItem(outlookId);
+            return task == null ? null : ConvertTask(task);
+        }
+
+        public void WipeCustomFields(OutlookId outlookId)
+        {
+            var task = GetItem(outlookId);
+            foreach (var name in new[] { GoogleTaskId, TaskSnapshot, LastModfied, OrdinalProperty, ListIdProperty, ChildIds })
+            {
+                SetProperty(task, name, null);
+            }
+            task.Update();
+        }
+
+        private Task GetItem(OutlookId outlookId)
+        {
+            foreach (Task task in _outlook.Tasks.Items)
+            {
+                if (task.ItemId.ToString() == outlookId.EntryId)
+                {
+                    return task;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The device has no mail, so its to-do list is empty.
+        /// </summary>
+        public List<Business.Entities.Task> GetTodoList(bool onlyMailItems)
+        {
+            return new List<Business.Entities.Task>();
+        }
+
+        public void UpdateMail(Business.Entities.Task oMail)
+        {
+            throw new NotSupportedException("The device has no mail");
+        }
+
+        public void RemoveMailFlag(Business.Entities.Task task)
+        {
+            throw new NotSupportedException("The device has no mail");
+        }
+
+        public List<Business.Entities.Task> GetSyncedTasks(Business.Entities.Config.OutlookFolder outlookFolder)
+        {
+            throw new NotSupportedException("The device has one task folder");
+        }
+
+        public void MoveTask(Business.Entities.Task task, Business.Entities.Config.OutlookFolder destFolder)
+        {
+            throw new NotSupportedException("The device has one task folder");
         }
 
     }

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Threading;
 using TorsaRio.Entities;
-using MobileEntities.Enums;
 
 
 namespace TorsaRio.UserControls

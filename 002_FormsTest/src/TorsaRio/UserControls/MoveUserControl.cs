@@ -71,13 +71,13 @@ namespace TorsaRio.UserControls
         }
         
         /// <summary>
-        /// Lays the buttons out as a row of squares across the screen, in Controls order. With 6
-        /// buttons and 8 pixel margins on a 480 wide screen, (480 - 40) / 6 = 73, so the control
+        /// Lays the buttons out as a row of squares across the task form, in Controls order. With 6
+        /// buttons and 8 pixel margins on a 480 wide form, (480 - 40) / 6 = 73, so the control
         /// becomes 73 high and 6 * 73 + 40 = 478 wide. Icons are capped at 80 pixels.
         /// </summary>
         private void PositionIcons()
         {
-            this.Width = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width;
+            this.Width = _taskForm.ClientSize.Width;
             int leftmargin = 0;
             int totalmargin = (this.Controls.Count-1) * IconMargin;
             int iconsize = (this.Width - totalmargin) / this.Controls.Count;
@@ -161,7 +161,7 @@ namespace TorsaRio.UserControls
 
         public void SetMenu(MenuItem menu)
         {
-            foreach (MenuItem mi in menu.MenuItems)
+            foreach (MenuItem mi in new System.Collections.ArrayList(menu.MenuItems))
             {
                 MainMenu.MenuItems.Add(mi);
             }

@@ -308,7 +308,7 @@ namespace TorsaRio.UserControls
             // 
             // configBindingSource
             // 
-            this.configBindingSource.DataSource = typeof(Business.Entities.Config);
+            this.configBindingSource.DataSource = typeof(Config);
             // 
             // radioButton1
             // 
@@ -425,7 +425,7 @@ namespace TorsaRio.UserControls
             // 
             // HideCompletedCheckBox
             // 
-            this.HideCompletedCheckBox.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.configBindingSource, "HideCompletedTassk", true));
+            this.HideCompletedCheckBox.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.configBindingSource, "HideCompletedTasks", true));
             this.HideCompletedCheckBox.Font = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular);
             this.HideCompletedCheckBox.Location = new System.Drawing.Point(122, 988);
             this.HideCompletedCheckBox.Name = "HideCompletedCheckBox";

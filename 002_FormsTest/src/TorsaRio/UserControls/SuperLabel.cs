@@ -120,6 +120,8 @@ namespace TorsaRio.UserControls
             Timing.Time(Timeslot.SetTask0);
             
             _isRedrawing = true;
+            // With no bitmap yet (the first draw may be a colour change) it is built as for a new width.
+            widthChanged = widthChanged || _ob == null;
 
             // Dispose graphics every time we have new size (image size changed)
             if (_ob != null && widthChanged)

@@ -126,5 +126,20 @@ namespace TorsaRio.UserControls
                 Invoke(new SimpleDelegate(NextMinor));
             }
         }
+
+        /// <summary>
+        /// The strip shows each step as a box only, so step counts and status texts are not shown.
+        /// </summary>
+        public void SetStepCount(int max)
+        {
+        }
+
+        public void AddToStepCount(int count)
+        {
+        }
+
+        public void SetStatusText(string text)
+        {
+        }
     }
 }

@@ -1,14 +1,18 @@
 using System;
 
+using System.IO;
+
+using System.Text;
+
 
 
 using Newtonsoft.Json;
 
-using Business.Logic;
+using EvvoMex.Core;
 
 
 
-namespace TorsaRio.Entities
+namespace EvvoMex.Json
 
 {
 	/// <summary>
@@ -45,6 +49,16 @@ namespace TorsaRio.Entities
 
 			return JsonConvert.DeserializeObject<T>(json, settings);
 
+		}
+
+
+
+		/// <summary>
+		/// Deserializes JSON from a stream holding UTF-16LE text without BOM, as HtmlResult writes it.
+		/// </summary>
+		public T Deserialize<T>(Stream data)
+		{
+			return Deserialize<T>(new StreamReader(data, new UnicodeEncoding(false, false)).ReadToEnd());
 		}
 
 
