@@ -7,6 +7,13 @@ using Business.Entities;
 using Business.Logic;
 using Xunit;
 
+[CollectionDefinition("Business statics", DisableParallelization = true)]
+public class BusinessStaticsCollection
+{
+}
+
+// SyncHistory and Business.Context are process-wide, so these tests run alone.
+[Collection("Business statics")]
 public class BusinessCoreTests
 {
     static SyncAction Act(SyncType type)

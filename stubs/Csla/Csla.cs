@@ -108,7 +108,10 @@ namespace Csla
 
         protected void SetProperty<P>(PropertyInfo<P> info, P value)
         {
-            if (Equals(GetProperty(info), value) && _values.ContainsKey(info.Name))
+            // Objects count as unchanged only when they are the same instance.
+            object old = GetProperty(info);
+            bool same = old is ValueType || old is string ? Equals(old, value) : ReferenceEquals(old, value);
+            if (same && _values.ContainsKey(info.Name))
                 return;
             _values[info.Name] = value;
             PropertyHasChanged(info.Name);

@@ -14,7 +14,7 @@ namespace Microsoft.Office.Interop.Outlook
     public enum OlUserPropertyType { olText = 1 }
 
     /// <summary>The store file: nested Folder elements holding Item elements, read and written whole under one lock.</summary>
-    internal static class Store
+    internal static class StoreFile
     {
         static readonly object Lock = new object();
 
@@ -98,24 +98,31 @@ namespace Microsoft.Office.Interop.Outlook
     public class NameSpace
     {
         /// <summary>The top folder of the store.</summary>
-        public Folders Folders { get { return Store.Use(false, r => new Folders(r.Elements("Folder").Select(f => Store.Folder(r, f)).ToList())); } }
+        public Folders Folders { get { return StoreFile.Use(false, r => new Folders(r.Elements("Folder").Select(f => StoreFile.Folder(r, f)).ToList())); } }
 
         public MAPIFolder GetDefaultFolder(OlDefaultFolders folder)
         {
-            return Store.Use(false, r => Store.Folder(r, r.Descendants("Folder").FirstOrDefault(f => (string)f.Attribute("Default") == folder.ToString()) ?? throw Store.NotFound()));
+            return StoreFile.Use(false, r => StoreFile.Folder(r, r.Descendants("Folder").FirstOrDefault(f => (string)f.Attribute("Default") == folder.ToString()) ?? throw StoreFile.NotFound()));
         }
 
         public MAPIFolder GetFolderFromID(string entryIdFolder, object entryIdStore)
         {
-            return Store.Use(false, r => CheckStore(r, entryIdStore) ? Store.Folder(r, Store.Find(r, "Folder", entryIdFolder) ?? throw Store.NotFound()) : throw Store.NotFound());
+            return StoreFile.Use(false, r => CheckStore(r, entryIdStore) ? StoreFile.Folder(r, StoreFile.Find(r, "Folder", entryIdFolder) ?? throw StoreFile.NotFound()) : throw StoreFile.NotFound());
         }
 
         public object GetItemFromID(string entryIdItem, object entryIdStore)
         {
-            return Store.Use(false, r => CheckStore(r, entryIdStore) ? Store.Item(r, Store.Find(r, "Item", entryIdItem) ?? throw Store.NotFound()) : throw Store.NotFound());
+            return StoreFile.Use(false, r => CheckStore(r, entryIdStore) ? StoreFile.Item(r, StoreFile.Find(r, "Item", entryIdItem) ?? throw StoreFile.NotFound()) : throw StoreFile.NotFound());
         }
 
         static bool CheckStore(XElement root, object storeId) { return storeId == null || (string)storeId == (string)root.Attribute("StoreID"); }
+    }
+
+    public class Store
+    {
+        internal Store(string storeId, string displayName) { StoreID = storeId; DisplayName = displayName; }
+        public string StoreID { get; private set; }
+        public string DisplayName { get; private set; }
     }
 
     public class MAPIFolder
@@ -128,10 +135,12 @@ namespace Microsoft.Office.Interop.Outlook
         public string StoreID { get; private set; }
         public OlItemType DefaultItemType { get { return (OlItemType)Enum.Parse(typeof(OlItemType), (string)_e.Attribute("Type")); } }
         public Items Items { get { return new Items(EntryID); } }
+        /// <summary>The store, named after its top folder.</summary>
+        public Store Store { get { return StoreFile.Use(false, r => new Store(StoreID, (string)r.Element("Folder").Attribute("Name"))); } }
 
         public Folders Folders
         {
-            get { return Store.Use(false, r => new Folders(Store.Find(r, "Folder", EntryID).Elements("Folder").Select(f => Store.Folder(r, f)).ToList())); }
+            get { return StoreFile.Use(false, r => new Folders(StoreFile.Find(r, "Folder", EntryID).Elements("Folder").Select(f => StoreFile.Folder(r, f)).ToList())); }
         }
     }
 
@@ -150,7 +159,7 @@ namespace Microsoft.Office.Interop.Outlook
         readonly string _folderId;
         internal Items(string folderId) { _folderId = folderId; }
 
-        public int Count { get { return Store.Use(false, r => Store.Find(r, "Folder", _folderId).Elements("Item").Count()); } }
+        public int Count { get { return StoreFile.Use(false, r => StoreFile.Find(r, "Folder", _folderId).Elements("Item").Count()); } }
 
         /// <summary>A new unsaved item in this folder; it gets its EntryID when saved.</summary>
         public object Add(object type)
@@ -161,7 +170,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         public IEnumerator GetEnumerator()
         {
-            return Store.Use(false, r => Store.Find(r, "Folder", _folderId).Elements("Item").Select(e => Store.Item(r, e)).ToList()).GetEnumerator();
+            return StoreFile.Use(false, r => StoreFile.Find(r, "Folder", _folderId).Elements("Item").Select(e => StoreFile.Item(r, e)).ToList()).GetEnumerator();
         }
     }
 
@@ -192,22 +201,22 @@ namespace Microsoft.Office.Interop.Outlook
         public DateTime LastModificationTime { get { return Get("LastModificationTime", DateTime.Now); } }
         public UserProperties UserProperties { get { return new UserProperties(this); } }
 
-        public object Parent { get { return Store.Use(false, r => Store.Folder(r, Store.Find(r, "Folder", _folderId))); } }
+        public object Parent { get { return StoreFile.Use(false, r => StoreFile.Folder(r, StoreFile.Find(r, "Folder", _folderId))); } }
 
         public void Save()
         {
             if (EntryID == null)
             {
-                E.SetAttributeValue("EntryID", Store.NewId());
+                E.SetAttributeValue("EntryID", StoreFile.NewId());
                 E.SetAttributeValue("CreationTime", DateTime.Now);
             }
             E.SetAttributeValue("LastModificationTime", DateTime.Now);
             var copy = new XElement(E);
-            Store.Use(true, r =>
+            StoreFile.Use(true, r =>
             {
-                var old = Store.Find(r, "Item", EntryID);
+                var old = StoreFile.Find(r, "Item", EntryID);
                 if (old != null) old.ReplaceWith(copy);
-                else (Store.Find(r, "Folder", _folderId) ?? throw Store.NotFound()).Add(copy);
+                else (StoreFile.Find(r, "Folder", _folderId) ?? throw StoreFile.NotFound()).Add(copy);
                 return 0;
             });
             Saved = true;
@@ -216,9 +225,9 @@ namespace Microsoft.Office.Interop.Outlook
         /// <summary>Moves the item to Deleted Items; an item already there is removed for good.</summary>
         public void Delete()
         {
-            Store.Use(true, r =>
+            StoreFile.Use(true, r =>
             {
-                var e = Store.Find(r, "Item", EntryID) ?? throw Store.NotFound();
+                var e = StoreFile.Find(r, "Item", EntryID) ?? throw StoreFile.NotFound();
                 var deleted = r.Descendants("Folder").First(f => (string)f.Attribute("Default") == OlDefaultFolders.olFolderDeletedItems.ToString());
                 bool wasDeleted = e.Parent == deleted;
                 e.Remove();
@@ -229,13 +238,13 @@ namespace Microsoft.Office.Interop.Outlook
 
         public object Move(MAPIFolder destFolder)
         {
-            return Store.Use(true, r =>
+            return StoreFile.Use(true, r =>
             {
-                var e = Store.Find(r, "Item", EntryID) ?? throw Store.NotFound();
-                var dest = Store.Find(r, "Folder", destFolder.EntryID) ?? throw Store.NotFound();
+                var e = StoreFile.Find(r, "Item", EntryID) ?? throw StoreFile.NotFound();
+                var dest = StoreFile.Find(r, "Folder", destFolder.EntryID) ?? throw StoreFile.NotFound();
                 e.Remove();
                 dest.Add(e);
-                return Store.Item(r, e);
+                return StoreFile.Item(r, e);
             });
         }
     }
@@ -285,7 +294,7 @@ namespace Microsoft.Office.Interop.Outlook
             return Find(name, true);
         }
 
-        public UserProperty this[object name] { get { return Find((string)name, true) ?? throw Store.NotFound(); } }
+        public UserProperty this[object name] { get { return Find((string)name, true) ?? throw StoreFile.NotFound(); } }
 
         public UserProperty Find(string name, object custom)
         {

@@ -126,12 +126,12 @@ namespace Business.Entities
 
         public void SetGoogleTasksMetadata(TasksRoot root)
         {
-            GoogleTasksMetadata = root == null ? null : root.ToString();
+            GoogleTasksMetadata = root == null ? null : root.GetSummaryString() + ", sync point " + root.latest_sync_point;
         }
 
         public void SetOutlookTasksMetadata(TasksRoot root)
         {
-            OutlookTasksMetadata = root == null ? null : root.ToString();
+            OutlookTasksMetadata = root == null ? null : root.GetSummaryString();
         }
 
         public void AddTask(Task task)

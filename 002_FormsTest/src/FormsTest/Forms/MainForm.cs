@@ -1516,6 +1516,8 @@ namespace FormsTest.Forms
 
             outlookFolderBindingSource.DataSource = _configModel.FoldersToSync;
             _configModel.FoldersToSync.LoadErrorOccured += new Business.Entities.ExceptionEventHandler(FoldersToSync_LoadErrorOccured);
+            // Mono's binding does not refresh controls on PropertyChanged, so the folder chosen on load is pushed to the combo box here.
+            _configModel.FoldersToSync.LoadComplete += delegate { configModelBindingSource.ResetBindings(false); };
         }
 
         void FoldersToSync_LoadErrorOccured(object sender, Csla.Core.ErrorEventArgs args)

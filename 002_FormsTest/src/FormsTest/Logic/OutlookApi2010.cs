@@ -677,8 +677,12 @@ namespace FormsTest.Logic {
         #region MAPIFolder
         public OutlookFolderList GetFolders() {
             var list = new OutlookFolderList();
-            OutlookFolder folder = ConvertFolder(OTasks);
-            list.Add(folder);
+            // Every task folder in the folder tree of each store, deleted items left out.
+            MAPIFolder deletedItems = _outlookNamespace.GetDefaultFolder(OlDefaultFolders.olFolderDeletedItems);
+            Folders stores = _outlookNamespace.Folders;
+            for (int i = 1; i <= stores.Count; i++) {
+                GetFoldersFromTree(stores[i], deletedItems, list);
+            }
 
             return list;
         }
@@ -893,7 +897,7 @@ namespace FormsTest.Logic {
         }
 
         private OutlookFolder ConvertFolder(MAPIFolder oFolder) {
-            return new OutlookFolder() { Name = oFolder.Name, OutlookId = new OutlookId() { StoreId = oFolder.StoreID, EntryId = oFolder.EntryID } };
+            return new OutlookFolder() { Name = oFolder.Name, StoreName = oFolder.Store.DisplayName, OutlookId = new OutlookId() { StoreId = oFolder.StoreID, EntryId = oFolder.EntryID } };
         }
 
         public override string ToString() {

@@ -336,13 +336,13 @@ namespace TorsaRio.UserControls
         private void MenuButton_MouseDown(object sender, MouseEventArgs e)
         {
             int MenuTop = -400;
-            // The offset is negative so the menu opens above the button. Screens 320 pixels high
-            // use a smaller offset.
+            // The offset is negative so the menu opens above the button; it is scaled like the form.
+            // Screens 320 pixels high use a smaller offset.
             if (Screen.PrimaryScreen.Bounds.Height == 320)
             {
                 MenuTop = -110;
             }
-            MainMenu.Show(MenuButton, new Point(0, MenuTop));
+            MainMenu.Show(MenuButton, new Point(0, (int)(MenuTop * MobileContext.SizeFactor)));
         }
 
         private void NewButton_Click(object sender, EventArgs e)

@@ -32,7 +32,8 @@ namespace TorsaRio.UserControls
 		bool _dragging;
 
 		/// <summary>
-		/// Extra space kept above the first item [0] and below the last item [1].
+		/// Extra space kept above the first item [0], and below the last item [1] that a drag may
+		/// reach.
 		/// </summary>
 		public int[] DeadZone = new int[2];
 
@@ -121,9 +122,12 @@ namespace TorsaRio.UserControls
 			ScrollPos = _scrollPos;
 		}
 
+		/// <summary>
+		/// Scrolls until the last item's bottom meets the list's bottom edge.
+		/// </summary>
 		public void ScrollToBottom()
 		{
-			ScrollPos = MaxScrollPos;
+			ScrollPos = DeadZone[0] + ContentHeight - ClientSize.Height;
 		}
 
 		void ListMouseDown(object sender, MouseEventArgs e)
