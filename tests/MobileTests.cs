@@ -1,16 +1,20 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Business.Entities;
 using TorsaRio;
 using TorsaRio.Entities;
+using TorsaRio.UserControls;
 using Xunit;
+using Task = Business.Entities.Task;
 
 namespace Tests
 {
     /// <summary>
     /// The mobile program on a device store of its own (the PocketOutlook stand-in's file).
     /// </summary>
-    [Collection("Mobile")]
     public class MobileTests : IDisposable
     {
         readonly string _dir = Path.Combine(Path.GetTempPath(), "mobile-tests-" + Guid.NewGuid().ToString("N"));
@@ -22,11 +26,13 @@ namespace Tests
             Environment.SetEnvironmentVariable("POCKETOUTLOOK_STORE", Path.Combine(_dir, "store.xml"));
             Business.Context.ConfigPath = _dir;
             Business.Context.JsonApi = Business.Context.JsonApi ?? new EvvoMex.Json.JsonApi();
-            MobileContext.Config = new Config();
+            MobileContext.Config = new Config { IsLicenseAccepted = true };
+            SyncHistory.Wipe();
         }
 
         public void Dispose()
         {
+            SyncHistory.Wipe();
             Business.Context.ConfigPath = _oldConfigPath;
             Directory.Delete(_dir, true);
         }
@@ -64,21 +70,125 @@ namespace Tests
             Assert.All(home, t => Assert.Equal(root.GetListByName("Home").id, t.ListId));
         }
 
-        [Fact]
-        public void ConfigIsSavedAndLoaded()
+        static object Call(object target, string method, params object[] args)
         {
-            var config = Config.Load();
-            Assert.True(config.IsNew);
-            config.IsLicenseAccepted = true;
-            config.FontSize = FontSizeEnum.Large;
-            config.MaxTasksPerPage = 7;
-            config.Save();
+            return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+        }
 
+        static T Field<T>(object target, string field)
+        {
+            return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+
+        /// <summary>
+        /// The task form on the seeded store, loaded as at start.
+        /// </summary>
+        TaskForm Open()
+        {
+            Seed(Item(1, "A", "Home", 1) + Item(2, "B", "Home", 2) + Item(3, "C", "Home", 3));
+            var form = new TaskForm();
+            form.Show();
+            return form;
+        }
+
+        static Task InForm(TaskForm form, string name)
+        {
+            return Field<TasksRoot>(form, "_root").GetListByName("Home").Tasks.Single(t => t.name == name);
+        }
+
+        static Task Stored(string name)
+        {
+            return new MobileOutlookApi().GetOutlookTasks().GetListByName("Home").Tasks.SingleOrDefault(t => t.name == name);
+        }
+
+        /// <summary>
+        /// TaskForm.Edit with the name typed into the edit form and Done chosen.
+        /// </summary>
+        static void Edit(TaskForm form, Task task, string name)
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                timer.Stop();
+                var edit = Field<EditForm>(form, "_editForm");
+                Field<TextBox>(edit, "NameTextBox").Text = name;
+                Call(edit, "DoneMenuItem_Click", null, EventArgs.Empty);
+            };
+            timer.Start();
+            Call(form, "Edit", task);
+        }
+
+        static void Select(TaskForm form, Task task)
+        {
+            var row = (CheckTaskControl)Call(form, "GetControlByTask", task);
+            row.IsSelected = true;
+            Call(form, "SelectedTaskChanged", row);
+        }
+
+        [Fact]
+        public void NewAndEditedTasksAndChecksAreWrittenToTheStore()
+        {
+            using (var form = Open())
+            {
+                Edit(form, null, "D");
+                Assert.Equal(103, Stored("D").Ordinal);
+                Assert.Equal("D", form.SelectedTask.name);
+
+                Edit(form, form.SelectedTask, "E");
+                Assert.Null(Stored("D"));
+                Assert.Equal(103, Stored("E").Ordinal);
+
+                ((CheckTaskControl)Call(form, "GetControlByTask", InForm(form, "B"))).Checked = true;
+                Assert.True(Stored("B").completed);
+                Assert.Equal(4, new MobileOutlookApi().GetOutlookTasks().GetListByName("Home").Tasks.Count);
+            }
+        }
+
+        [Fact]
+        public void IndentMoveAndDeleteChangeParentsAndOrdinalsInTheStore()
+        {
+            using (var form = Open())
+            {
+                var move = Field<MoveUserControl>(form, "_moveControl");
+                Select(form, InForm(form, "B"));
+                Call(move, "RightPic_Click", null, EventArgs.Empty);
+                Assert.Equal("A", Stored("B").ParentTask.name);
+
+                Select(form, InForm(form, "C"));
+                Call(move, "UpPic_Click", null, EventArgs.Empty);
+                Assert.Equal(new[] { "C", "A", "B" }, new MobileOutlookApi().GetOutlookTasks().GetListByName("Home").SortedByOrdinal().Tasks.Select(t => t.name));
+
+                Select(form, InForm(form, "A"));
+                Call(form, "DeleteTaskMenuItem_Click", null, EventArgs.Empty);
+                Assert.Null(Stored("A"));
+                Assert.Null(Stored("B").ParentTask);
+                Assert.Equal(new[] { "C", "B" }, Field<SmoothListbox>(form, "_currentListControl").Items.OfType<CheckTaskControl>().OrderBy(c => c.Top).Select(c => c.Task.name));
+            }
+        }
+
+        [Fact]
+        public void SettingsAreSavedAndWipeEmptiesTheStoreAndHistory()
+        {
+            Seed(Item(1, "A", "Home", 1));
+            SyncHistory.GetInstance().Save();
+            Assert.True(Config.Load().IsNew);
+            using (var form = new SettingsForm())
+            {
+                var control = Field<SettingsUserControl>(form, "_settingsControl");
+                Field<RadioButton>(control, "radioButton1").Checked = true;
+                Field<ComboBox>(control, "FontSizeComboBox").SelectedIndex = 2;
+                Field<NumericUpDown>(control, "MaxPerPageControl").Value = 5;
+                Call(control, "WipeTasks");
+                Call(form, "DoneMenuItem_Click", null, EventArgs.Empty);
+                Assert.True(form.TasksWiped);
+            }
             var loaded = Config.Load();
             Assert.False(loaded.IsNew);
-            Assert.True(loaded.IsLicenseAccepted);
+            Assert.False(loaded.RightHandedCheckBoxes);
             Assert.Equal(FontSizeEnum.Large, loaded.FontSize);
-            Assert.Equal(7, loaded.MaxTasksPerPage);
+            Assert.Equal(5, loaded.MaxTasksPerPage);
+            Assert.Empty(new MobileOutlookApi().GetOutlookTasks().lists);
+            Assert.False(File.Exists(Path.Combine(_dir, SyncHistory.FileName)));
         }
     }
 }

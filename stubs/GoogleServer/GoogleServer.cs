@@ -494,7 +494,7 @@ namespace GoogleServer
         {
             if (!Authorized(r))
                 return Error(401, "Invalid Credentials");
-            JObject body = r.Body.Length > 0 ? JObject.Parse(r.Body) : new JObject();
+            JObject body = r.Body.Length > 0 ? JsonConvert.DeserializeObject<JObject>(r.Body, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None }) : new JObject();
             if (s.Length >= 3 && s[0] == "users" && s[2] == "lists")
             {
                 if (s.Length == 3 && r.Method == "GET")

@@ -274,6 +274,9 @@ namespace Microsoft.Office.Interop.Outlook
         public string Categories { get { return Get<string>("Categories", null); } set { Set("Categories", value); } }
         /// <summary>A flagged mail has its reminder set.</summary>
         public bool ReminderSet { get { return Get("ReminderSet", false); } set { Set("ReminderSet", value); } }
+        public DateTime TaskDueDate { get { return Get("TaskDueDate", new DateTime(4501, 1, 1)); } set { Set("TaskDueDate", value); } }
+        public DateTime ReceivedTime { get { return Get("ReceivedTime", CreationTime); } }
+        public string SenderEmailAddress { get { return Get<string>("SenderEmailAddress", null); } }
 
         /// <summary>No mail window here: the composed mail is kept in its folder (Drafts).</summary>
         public void Display(object modal) { Save(); }

@@ -29,6 +29,7 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
         public string Name { get; private set; }
         public string Text { get; private set; }
         public string Instruction { get; private set; }
-        public event EventHandler Click;
+        /// <summary>Never raised: the dialog is not shown here.</summary>
+        public event EventHandler Click { add { } remove { } }
     }
 }

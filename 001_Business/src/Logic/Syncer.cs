@@ -261,6 +261,8 @@ namespace Business.Logic
 
 							string listName = gList.name;
 							Task oTask = gTask.Clone();
+							// The clone leaves out the ordinal; the new item takes its place at Google.
+							oTask.Ordinal = gTask.Ordinal;
 							_transHandler.QueueAction(delegate
 							                          	{
 							                          		_outlook.InsertTask(oTask, listName);

@@ -10,6 +10,8 @@ using System.Diagnostics;
 using FormsTest.Forms;
 using System.IO.Pipes;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 namespace FormsTest
 {
     internal static class Program
@@ -78,8 +80,13 @@ namespace FormsTest
         {
             try
             {
+                // The hidden form reads the config and the session, as in foreground mode.
+                Context.InitSession();
+
                 MainForm = new MainForm(true);
                 MainForm.CreateControl();
+                // The timers run from the start, since the hidden form is not closed first.
+                Context.Session.StartOrStopTimer();
 
                 GtService.StartService();
 
@@ -109,6 +116,12 @@ namespace FormsTest
         /// </summary>
         internal static void Shutdown()
         {
+            // Service calls arrive on pool threads; the form and the message loop belong to the UI thread.
+            if (MainForm.InvokeRequired)
+            {
+                MainForm.BeginInvoke(new MethodInvoker(Shutdown));
+                return;
+            }
             MainForm.Dispose();
             _appContext.ExitThread();
         }

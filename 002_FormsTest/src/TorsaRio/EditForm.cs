@@ -30,7 +30,8 @@ namespace TorsaRio
         }
 
         /// <summary>
-        /// Shows the task modally; a task without a name is saved with an empty one.
+        /// Shows the task modally over the active form; a task without a name is saved with an
+        /// empty one.
         /// </summary>
         public void NewTask(Task task)
         {
@@ -40,7 +41,11 @@ namespace TorsaRio
             DueCheckBox.Checked = task.TaskDate != DateTime.MinValue;
             DuePicker.Value = DueCheckBox.Checked ? task.TaskDate : DateTime.Today;
             Text = task.name == null ? "TorsaRio - New task" : "TorsaRio - Edit task";
-            NameTextBox.Focus();
+            ActiveControl = NameTextBox;
+            if (ActiveForm != null)
+            {
+                Location = ActiveForm.Location;
+            }
             ShowDialog();
         }
 
@@ -131,6 +136,7 @@ namespace TorsaRio
             this.Location = new Point(0, 52);
             this.Menu = this.mainMenu1;
             this.Name = "EditForm";
+            this.StartPosition = FormStartPosition.Manual;
             this.Text = "TorsaRio - Edit task";
             this.ResumeLayout(false);
         }

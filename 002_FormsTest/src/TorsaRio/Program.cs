@@ -15,6 +15,7 @@ namespace TorsaRio
             // Stops the client sending Expect: 100-continue and waiting for the server's interim
             // reply before the body.
             ServicePointManager.Expect100Continue = false;
+            Business.Logic.GoogleLogin.GoogleBaseUrl = Environment.GetEnvironmentVariable("GOOGLE_BASE_URL");
             Application.Run(new TaskForm());
         }
 

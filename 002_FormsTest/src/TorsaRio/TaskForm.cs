@@ -297,7 +297,7 @@ namespace TorsaRio
 
             Button b = new Button();
             pc.Controls.Add(b);
-            b.Font = TaskElemFont;
+            b.Font = ListComboBox.Font;
             b.Width = listControl.Width - 20;
             b.Height = ListComboBox.Height;
             b.BackColor = Color.FromArgb(30, 30, 30);
@@ -580,9 +580,13 @@ namespace TorsaRio
                 {
                     _syncProgressControl.NextMajorStep();
                 }
-                _syncer = new Syncer(_google, outlook);
+                // The actions are queued and then committed together, as the desktop does, so new
+                // device tasks are not fetched back as new Google tasks in the same run.
+                var transHandler = new TransactionHandler(false, 1) { TestRun = true };
+                _syncer = new Syncer(_google, outlook, new Business.Entities.Config.SyncConfig(), transHandler);
                 _syncer.ProgressIndicator = _syncProgressControl;
                 _syncer.Sync(googleRoot, outlookRoot);
+                transHandler.CommitAll(_syncer.SaveSyncHistory);
                 if (!IsDisposed)
                 {
                     // Sync runs on a worker thread, so completion is marshalled back to the UI

@@ -477,6 +477,12 @@ namespace FormsTest.Entities
             bw.DoWork += (a, b) => CommitTransactionWithoutEvents();
             bw.RunWorkerCompleted += (a, b) =>
                 {
+                    // An error during the commit is reported as a sync's error is.
+                    if (b.Error != null)
+                    {
+                        LastRunEx = b.Error;
+                        this.OnExceptionOccured();
+                    }
                     MethodInvoker comm = CommitCompleted;
                     if (comm != null)
                         comm();

@@ -1352,7 +1352,12 @@ namespace FormsTest.Forms
         public MainForm(bool stayAliveWhenClosed)
             :this()
         {
+            // The daemon's form is hidden until ShowSafe shows it, and closing it only hides it.
+            _stayAliveWhenClosed = stayAliveWhenClosed;
+            Context.IsMainFormShowing = !stayAliveWhenClosed;
         }
+
+        private readonly bool _stayAliveWhenClosed;
 
         public MainForm()
         {
@@ -1606,6 +1611,14 @@ namespace FormsTest.Forms
         private void ShowAndBringToFront()
         {
             bool wasVisible = Visible;
+            if (FolderToSyncComboBox.DataSource == null)
+            {
+                // closed before and kept alive: bind the settings again
+                configBindingSource.ResumeBinding();
+                FolderToSyncComboBox.DataSource = outlookFolderBindingSource;
+                BindUI();
+            }
+            Context.IsMainFormShowing = true;
             Show();
             if (wasVisible)
             {
@@ -1748,6 +1761,13 @@ namespace FormsTest.Forms
                 {
                     UnbindUI();
                     Context.Session.StartOrStopTimer();
+                    if (_stayAliveWhenClosed)
+                    {
+                        e.Cancel = true;
+                        Hide();
+                        Context.IsMainFormShowing = false;
+                        return;
+                    }
                     Dispose();
                 }
             }

@@ -312,6 +312,7 @@ namespace FormsTest.Logic {
             if (oMail == null) {
                 throw new TorsaRioException("Unable to find mail for due date update: " + task.GetShortName());
             }
+            oMail.TaskDueDate = task.HasTaskDate ? task.TaskDate : OutlookNullDate;
             _gateway.SaveAndClose(oMail);
         }
 
@@ -729,8 +730,43 @@ namespace FormsTest.Logic {
             stopWatch.Start("GetTodoList()");
 
             var items = new List<Task>();
+            // Flagged mails of every mail folder, deleted items left out; the synced folder's
+            // tasks join them unless only mails are asked for.
+            MAPIFolder deletedItems = _outlookNamespace.GetDefaultFolder(OlDefaultFolders.olFolderDeletedItems);
+            Folders stores = _outlookNamespace.Folders;
+            for (int i = 1; i <= stores.Count; i++) {
+                AddFlaggedMails(stores[i], deletedItems, items);
+            }
+            if (!onlyMailItems) {
+                foreach (object item in GetTasksEnumerator()) {
+                    if (item is TaskItem) {
+                        items.Add(ConvertTask(item));
+                    }
+                }
+            }
 
+            stopWatch.Lap("GetTodoList() done - " + items.Count);
             return items;
+        }
+
+        private void AddFlaggedMails(MAPIFolder folder, MAPIFolder deletedItemsFolder, List<Task> items) {
+            if (folder.EntryID == deletedItemsFolder.EntryID) {
+                return;
+            }
+            if (folder.DefaultItemType == OlItemType.olMailItem) {
+                foreach (object item in folder.Items) {
+                    var oMail = item as MailItem;
+                    if (oMail != null && oMail.ReminderSet) {
+                        Task task = ConvertMail(oMail, folder.StoreID);
+                        AddToMap(task);
+                        items.Add(task);
+                    }
+                }
+            }
+            Folders folders = folder.Folders;
+            for (int i = 1; i <= folders.Count; i++) {
+                AddFlaggedMails(folders[i], deletedItemsFolder, items);
+            }
         }
 
         /// <summary>
@@ -853,8 +889,22 @@ namespace FormsTest.Logic {
             return task;
         }
 
+        /// <summary>
+        /// The mail's due date is its task due date, and its body becomes the notes only when
+        /// mail bodies are synced.
+        /// </summary>
         private Task ConvertMail(MailItem oMail, string storeId) {
-            return null;
+            var task = new Task();
+            task.IsMail = true;
+            task.id = GetProperty(oMail, GoogleTaskId);
+            task.OutlookId = new OutlookId(oMail.EntryID, storeId);
+            task.name = oMail.Subject ?? string.Empty;
+            task.notes = _config.SyncMailBody ? oMail.Body ?? string.Empty : string.Empty;
+            task.TaskDate = oMail.TaskDueDate;
+            task.LastModified = oMail.LastModificationTime;
+            task.CreatedAt = oMail.CreationTime;
+            task.SetMailId(oMail.ReceivedTime, oMail.SenderEmailAddress, task.name);
+            return task;
         }
 
         public Task ConvertTask(object oTask) {

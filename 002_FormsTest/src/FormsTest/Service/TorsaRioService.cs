@@ -30,8 +30,13 @@ namespace FormsTest.Service
             Program.Shutdown();
         }
 
+        /// <summary>
+        /// Starts the same background sync as the hidden BgSync button; a request during a running
+        /// sync is dropped by the session.
+        /// </summary>
         public void SyncNow()
         {
+            FormsTest.Context.Session.BeginBatch(new Business.Entities.SyncBatchAction());
         }
     }
 }

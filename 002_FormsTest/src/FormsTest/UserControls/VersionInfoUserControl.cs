@@ -126,6 +126,11 @@ namespace FormsTest.UserControls
         {
             DownloadLinkLabel.Visible = true;
             WhatsNewLinkLabel.Visible = true;
+            // Mono neither moves hidden anchored links when the strip is resized nor stacks them
+            // over the label once shown, so they are put against its right edge, over the label.
+            WhatsNewLinkLabel.Left = Width - WhatsNewLinkLabel.Width - 11;
+            DownloadLinkLabel.Left = WhatsNewLinkLabel.Left - DownloadLinkLabel.Width - 6;
+            BeginInvoke(new MethodInvoker(delegate { MainLabel.BringToFront(); MainLabel.SendToBack(); }));
             MainLabel.ForeColor = SystemColors.ControlText;
             MainLabel.BorderStyle = BorderStyle.FixedSingle;
         }

@@ -315,7 +315,7 @@ namespace TorsaRio.UserControls
             this.radioButton1.Font = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular);
             this.radioButton1.Location = new System.Drawing.Point(3, 15);
             this.radioButton1.Name = "radioButton1";
-            this.radioButton1.Size = new System.Drawing.Size(171, 40);
+            this.radioButton1.Size = new System.Drawing.Size(171, 48);
             this.radioButton1.TabIndex = 6;
             this.radioButton1.Text = "Left";
             this.radioButton1.CheckedChanged += new System.EventHandler(this.radioButton1_CheckedChanged);
@@ -326,7 +326,7 @@ namespace TorsaRio.UserControls
             this.radioButton2.Font = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular);
             this.radioButton2.Location = new System.Drawing.Point(209, 15);
             this.radioButton2.Name = "radioButton2";
-            this.radioButton2.Size = new System.Drawing.Size(207, 40);
+            this.radioButton2.Size = new System.Drawing.Size(207, 48);
             this.radioButton2.TabIndex = 7;
             this.radioButton2.Text = "Right";
             this.radioButton2.CheckedChanged += new System.EventHandler(this.radioButton2_CheckedChanged);
@@ -392,7 +392,7 @@ namespace TorsaRio.UserControls
             this.label5.Font = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular);
             this.label5.Location = new System.Drawing.Point(6, 493);
             this.label5.Name = "label5";
-            this.label5.Size = new System.Drawing.Size(111, 40);
+            this.label5.Size = new System.Drawing.Size(111, 48);
             this.label5.Text = "Max";
             // 
             // label6
@@ -500,7 +500,7 @@ namespace TorsaRio.UserControls
             this.label7.Font = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular);
             this.label7.Location = new System.Drawing.Point(8, 571);
             this.label7.Name = "label7";
-            this.label7.Size = new System.Drawing.Size(200, 40);
+            this.label7.Size = new System.Drawing.Size(200, 48);
             this.label7.Text = "Font size:";
             // 
             // FontSizeComboBox

@@ -225,7 +225,7 @@ namespace TorsaRio.UserControls
 			// ShadedButton
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(192F, 192F);
-			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
 			this.BackColor = System.Drawing.Color.Gray;
 			this.Name = "ShadedButton";
 			this.Size = new System.Drawing.Size(169, 89);
