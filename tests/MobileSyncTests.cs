@@ -161,7 +161,8 @@ namespace Tests
             Assert.Equal(new[] { "Confirm submission", "Done" }, shown);
             var call = XElement.Load(Directory.GetFiles(Path.Combine(_dir, "server"), "PostError-*.xml").Single());
             Assert.StartsWith("TorsaRio mobile ", call.Elements().First().Value);
-            Assert.NotNull(ObjectStreamer.StringToObject<LoginErrorPackage>(call.Elements().Last().Value).ExceptionMessage);
+            // Google's package: the page that came instead of the task index.
+            Assert.Single(ObjectStreamer.StringToObject<LoginErrorPackage>(call.Elements().Last().Value).HttpLogs);
         }
 
         [Fact]
@@ -204,12 +205,12 @@ namespace Tests
             }
             device.DeleteTask(local.child_entity.Single(t => t.name == "F").OutlookTask);
             SyncHistory.GetInstance().OutlookLastModified = DateTime.Now;
-            var h = new Task("H") { Ordinal = local.GetMaxOrdinal() + 100 };
+            var h = new Task("H") { Ordinal = local.GetMaxOrdinal() + 100, completed = true };
             device.InsertTask(h, "Work");
             device.Touch(h);
 
             Assert.Empty(Sync());
-            var all = new[] { "A changed", "B+", "D changed", "E+", "G", "H" };
+            var all = new[] { "A changed", "B+", "D changed", "E+", "G", "H+" };
             Assert.Equal(all, Names(google.GetAllLists(), "Work"));
             Assert.Equal(all, Names(device.GetOutlookTasks(), "Work"));
 

@@ -21,30 +21,46 @@ using GTask = GoogleServer.TaskItem;
 namespace Tests
 {
     /// <summary>
+    /// The stand-in server and the program's message thread (Session hands the delete warning to it).
+    /// </summary>
+    public class SyncFixture : IDisposable
+    {
+        public readonly GoogleServer.Server Server;
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "sync-server-" + Guid.NewGuid().ToString("N"));
+
+        public SyncFixture()
+        {
+            Server = new GoogleServer.Server(0, _dir);
+            Server.Start();
+            var ready = new ManualResetEvent(false);
+            var ui = new Thread(() => { Context.DummyLabel = new Label(); Context.DummyLabel.CreateControl(); ready.Set(); System.Windows.Forms.Application.Run(); });
+            ui.IsBackground = true;
+            ui.Start();
+            ready.WaitOne();
+        }
+
+        public void Dispose()
+        {
+            Server.Stop();
+            Directory.Delete(_dir, true);
+            Environment.SetEnvironmentVariable("OUTLOOK_STORE", null);
+        }
+    }
+
+    /// <summary>
     /// The desktop's sync as the program joins it: Session, Syncer and OutlookApi2010 on the Outlook
     /// stand-in's store, GoogleOfficialApi on the stand-in server, signed in by OAuth.
     /// </summary>
-    public class SyncTests : IDisposable
+    public class SyncTests : IClassFixture<SyncFixture>, IDisposable
     {
         private static GoogleServer.Server _server;
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "sync-tests-" + Guid.NewGuid().ToString("N"));
 
-        public SyncTests()
+        public SyncTests(SyncFixture fixture)
         {
+            _server = fixture.Server;
             Directory.CreateDirectory(_dir);
             Environment.SetEnvironmentVariable("OUTLOOK_STORE", Path.Combine(_dir, "outlook.xml"));
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "sync-tests-registry"));
-            if (_server == null)
-            {
-                _server = new GoogleServer.Server(0, Path.Combine(Path.GetTempPath(), "sync-tests-server"));
-                _server.Start();
-                // The program's message thread: Session hands the delete warning to it.
-                var ready = new ManualResetEvent(false);
-                var ui = new Thread(() => { Context.DummyLabel = new Label(); Context.DummyLabel.CreateControl(); ready.Set(); System.Windows.Forms.Application.Run(); });
-                ui.IsBackground = true;
-                ui.Start();
-                ready.WaitOne();
-            }
             _server.Data.Lists.Clear();
             _server.Data.Tasks.Clear();
             GoogleLogin.GoogleBaseUrl = _server.BaseUrl;
@@ -52,7 +68,7 @@ namespace Tests
             Business.Context.ConfigPath = _dir;
             SyncHistory.Wipe();
             typeof(Context).GetField("Config", Flags).SetValue(null, typeof(Config).GetMethod("NewConfig", Flags).Invoke(null, null));
-            Context.OauthTokenProcessor = new GoogleLibaryTokenProcessor();
+            Context.SetOauthTokenProcessorFromConfig();
             OAuthLogin login = Context.Session.OAuthLogin;
             string html = new WebClient().DownloadString(login.GetAuthenticationUri());
             login.ProcessPossibleAuthToken(Regex.Match(html, "<title>(.*)</title>").Groups[1].Value);
@@ -176,7 +192,6 @@ namespace Tests
             eggs.Updated = DateTime.UtcNow;
             Run(new SyncBatchAction());
             o = OutlookTasks();
-            Console.WriteLine(string.Join(",", o.Select(t => t.Subject + "=" + t.Ordinal)));
             Assert.True(o.Single(t => t.Subject == "Milk 2L").Ordinal < o.Single(t => t.Subject == "Eggs").Ordinal);
         }
 
@@ -224,7 +239,6 @@ namespace Tests
             GTask gInvoice = _server.Data.Tasks.Single(t => t.Title == "Invoice");
             gInvoice.Due = "2030-05-09";
             gInvoice.Updated = DateTime.UtcNow;
-            GTask gLunch = _server.Data.Tasks.Single(t => t.Title == "Lunch");
 
             Run(new SyncBatchAction());
 
@@ -309,11 +323,16 @@ namespace Tests
             Assert.Equal(new[] { "Plan" }, GoogleNames("Work"));
         }
 
-        private class AnswerYes : FormsTest.Logic.DupeNameResolver
+        /// <summary>
+        /// Answers the question as the user would in the message box.
+        /// </summary>
+        private class Resolver : FormsTest.Logic.DupeNameResolver
         {
+            public bool Answer;
+
             public override bool ShowDupeNameEnquiry(string duplicateName, string newName)
             {
-                return true;
+                return Answer;
             }
         }
 
@@ -324,22 +343,14 @@ namespace Tests
                 _server.Data.Lists.Add(new GoogleServer.ListItem { Id = id, Title = id == "c" ? "Work-2" : "Work", Updated = DateTime.UtcNow });
             GoogleApi api = Context.Session.GoogleApi;
             TasksRoot root = api.GetAllLists();
-            Assert.Throws<TorsaRioException>(() => new NoAnswer().CheckForDuplicateGoogleListNames(api, root));
+            Assert.Throws<TorsaRioException>(() => new Resolver().CheckForDuplicateGoogleListNames(api, root));
 
             // As Session does before it syncs: until no duplicate is left.
-            while (new AnswerYes().CheckForDuplicateGoogleListNames(api, root))
+            while (new Resolver { Answer = true }.CheckForDuplicateGoogleListNames(api, root))
             {
             }
 
             Assert.Equal(new[] { "Work-3", "Work", "Work-2" }, _server.Data.Lists.Select(l => l.Title));
-        }
-
-        private class NoAnswer : FormsTest.Logic.DupeNameResolver
-        {
-            public override bool ShowDupeNameEnquiry(string duplicateName, string newName)
-            {
-                return false;
-            }
         }
 
         [Fact]

@@ -34,6 +34,7 @@ namespace Business.Logic
             a.dest_parent_type = "GROUP";
             a.entity_delta.notes = task.notes;
             a.entity_delta.task_date = task.task_date;
+            a.entity_delta.completed = task.completed;
 
             a.list_id = parentList.GoogleId;
             a.parent_id = parentList.GoogleId;

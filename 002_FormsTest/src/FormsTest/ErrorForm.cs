@@ -416,6 +416,9 @@ namespace FormsTest
             int offset = ErrorReportGroupBox.Bottom - DetailsTextBox.Bottom;
             DetailsTextBox.Height += offset;
             this.Height -= offset;
+            // Mono moves the OK button but does not shrink the box with the form, so the box is
+            // ended above the button here.
+            DetailsTextBox.Height = OkButton.Top - 6 - DetailsTextBox.Top;
         }
 
         private void DisableDetails()

@@ -403,7 +403,8 @@ namespace TorsaRio
         /// </summary>
         void Reposition()
         {
-            if (_currentListControl.Items.Count < 1)
+            // No list is shown while the device has none (a dialog over NoListsControl refreshes the form).
+            if (_currentListControl == null || _currentListControl.Items.Count < 1)
             {
                 return;
             }

@@ -707,6 +707,7 @@ namespace FormsTest.Forms
             this.FlaggedMailItemsCheckBox.Size = new System.Drawing.Size(178, 17);
             this.FlaggedMailItemsCheckBox.TabIndex = 34;
             this.FlaggedMailItemsCheckBox.Text = "Sync flagged mail items as tasks";
+            this.FlaggedMailItemsCheckBox.CheckedChanged += new System.EventHandler(this.FlaggedMailItemsCheckBox_CheckedChanged);
             this.FlaggedMailItemsCheckBox.UseVisualStyleBackColor = false;
             // 
             // SkipOrderSyncCheckBox
@@ -1616,6 +1617,7 @@ namespace FormsTest.Forms
                 // closed before and kept alive: bind the settings again
                 configBindingSource.ResumeBinding();
                 FolderToSyncComboBox.DataSource = outlookFolderBindingSource;
+                FolderToSyncComboBox.DisplayMember = "DisplayName";
                 BindUI();
             }
             Context.IsMainFormShowing = true;
@@ -1913,6 +1915,7 @@ namespace FormsTest.Forms
             if (selectedFolder != null)
             {
                 Context.Config.TodoListGoogleNameGui = selectedFolder;
+                TodoFolderNameTextBox.DataBindings[0].ReadValue();
             }
         }
 
@@ -1922,7 +1925,17 @@ namespace FormsTest.Forms
             if (selectedFolder != null)
             {
                 Context.Config.DefaultListName = selectedFolder;
+                DefaultListNameTextBox.DataBindings[0].ReadValue();
             }
+        }
+
+        /// <summary>
+        /// The mail options follow the box at once: Mono's BindingSource does not pass config changes
+        /// on to bound controls (so the Select handlers above read their text boxes again).
+        /// </summary>
+        private void FlaggedMailItemsCheckBox_CheckedChanged(object sender, EventArgs e)
+        {
+            MailSyncGroupBox.Enabled = FolderTodoSelectButton.Enabled = FlaggedMailItemsCheckBox.Checked;
         }
 
         /// <summary>

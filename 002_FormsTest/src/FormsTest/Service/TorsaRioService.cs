@@ -26,7 +26,8 @@ namespace FormsTest.Service
         public void Shutdown()
         {
             // Closing is only started here and not awaited before the application shutdown runs.
-            GtService.Instance.BeginClose(null, null);
+            // Mono's ServiceHost.BeginClose throws, so the close runs on a pool thread instead.
+            System.Threading.ThreadPool.QueueUserWorkItem(delegate { GtService.StopService(); });
             Program.Shutdown();
         }
 
