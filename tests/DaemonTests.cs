@@ -14,12 +14,28 @@ namespace Tests
 {
     /// <summary>
     /// The -d daemon the Outlook add-in drives: started as Program starts it, on a message thread of its
-    /// own, and called through the service type that GtService hosts on the pipe.
+    /// own, and called through the service type that GtService hosts on the pipe. It runs in a domain of
+    /// its own, as in a process of its own: Mono's X11 driver posts the loop's quit message to the
+    /// domain's first UI thread, and the program's statics and timers stay out of the other tests.
     /// </summary>
     public class DaemonTests
     {
         [Fact]
         public void DaemonShowsSettingsAgainSyncsAndShutsDown()
+        {
+            AppDomain domain = AppDomain.CreateDomain("daemon", null, AppDomain.CurrentDomain.SetupInformation);
+            var run = (DaemonRun)domain.CreateInstanceAndUnwrap(typeof(DaemonRun).Assembly.FullName, typeof(DaemonRun).FullName);
+            string failure = run.Run();
+            Assert.True(failure == null, failure);
+        }
+    }
+
+    public class DaemonRun : MarshalByRefObject
+    {
+        /// <summary>
+        /// Returns null, or the failure as text (assertion exceptions don't cross domains).
+        /// </summary>
+        public string Run()
         {
             string dir = Path.Combine(Path.GetTempPath(), "daemon-tests-" + Guid.NewGuid().ToString("N"));
             var server = new GoogleServer.Server(0, Path.Combine(dir, "server"));
@@ -43,33 +59,12 @@ namespace Tests
             daemon.Start();
             try
             {
-                Assert.True(SpinWait.SpinUntil(() => GtService.Instance != null, 30000));
-                Assert.Equal("net.pipe://localhost/TorsaRio/TorsaRio", GtService.Instance.Description.Endpoints.Single().Address.Uri.ToString());
-                var service = (ITorsaRioService)Activator.CreateInstance(GtService.Instance.Description.ServiceType, true);
-                Assert.Equal("World", service.Hello());
-                var form = Program.MainForm;
-                Assert.False(form.Visible || Context.IsMainFormShowing);
-
-                // The settings window closes to hidden and opens again on the next call.
-                for (int i = 0; i < 2; i++)
-                {
-                    service.ShowSettings();
-                    Assert.True(SpinWait.SpinUntil(() => form.Visible && Context.IsMainFormShowing, 10000));
-                    form.Invoke(new MethodInvoker(form.Close));
-                    Assert.False(form.Visible || form.IsDisposed || Context.IsMainFormShowing);
-                }
-
-                var done = new ManualResetEvent(false);
-                Context.Session.SessionComplete += () => done.Set();
-                service.SyncNow();
-                Assert.True(done.WaitOne(60000));
-                Assert.Null(Context.Session.LastRunEx);
-                var tasks = new ApplicationClass().GetNamespace("MAPI").GetDefaultFolder(OlDefaultFolders.olFolderTasks).Items;
-                Assert.Contains("Milk", tasks.OfType<TaskItem>().Select(t => t.Subject));
-
-                service.Shutdown();
-                Assert.True(daemon.Join(10000));
-                Assert.True(form.IsDisposed);
+                Steps(daemon);
+                return null;
+            }
+            catch (Exception e)
+            {
+                return e.ToString();
             }
             finally
             {
@@ -79,6 +74,37 @@ namespace Tests
                 server.Stop();
                 Directory.Delete(dir, true);
             }
+        }
+
+        private static void Steps(Thread daemon)
+        {
+            Assert.True(SpinWait.SpinUntil(() => GtService.Instance != null, 30000), "service opened");
+            Assert.Equal("net.pipe://localhost/TorsaRio/TorsaRio", GtService.Instance.Description.Endpoints.Single().Address.Uri.ToString());
+            var service = (ITorsaRioService)Activator.CreateInstance(GtService.Instance.Description.ServiceType, true);
+            Assert.Equal("World", service.Hello());
+            var form = Program.MainForm;
+            Assert.False(form.Visible || Context.IsMainFormShowing);
+
+            // The settings window closes to hidden and opens again on the next call.
+            for (int i = 0; i < 2; i++)
+            {
+                service.ShowSettings();
+                Assert.True(SpinWait.SpinUntil(() => form.Visible && Context.IsMainFormShowing, 10000), "settings shown");
+                form.Invoke(new MethodInvoker(form.Close));
+                Assert.False(form.Visible || form.IsDisposed || Context.IsMainFormShowing);
+            }
+
+            var done = new ManualResetEvent(false);
+            Context.Session.SessionComplete += () => done.Set();
+            service.SyncNow();
+            Assert.True(done.WaitOne(60000), "sync ended");
+            Assert.Null(Context.Session.LastRunEx);
+            var tasks = new ApplicationClass().GetNamespace("MAPI").GetDefaultFolder(OlDefaultFolders.olFolderTasks).Items;
+            Assert.Contains("Milk", tasks.OfType<TaskItem>().Select(t => t.Subject));
+
+            service.Shutdown();
+            Assert.True(daemon.Join(10000), "message loop ended");
+            Assert.True(form.IsDisposed);
         }
     }
 }

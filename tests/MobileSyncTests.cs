@@ -52,15 +52,23 @@ namespace Tests
         }
 
         /// <summary>
-        /// Starts the program's main form and runs its Synchronize menu item; returns the captions
-        /// of the message boxes shown.
+        /// Starts the program's main form and, unless it syncs on start, runs its Synchronize menu
+        /// item; returns the captions of the message boxes shown.
         /// </summary>
         static List<string> Sync(Action<Form> onForm = null)
         {
             using (var form = new TaskForm())
             {
-                form.Show();
-                var shown = RunUi(Field<MenuItem>(form, "SyncMenuItem").PerformClick, _ => !Field<bool>(form, "_isSyncing"), onForm ?? (f => { }));
+                Action start = () =>
+                {
+                    form.Show();
+                    if (!MobileContext.Config.AutoSyncOnStart)
+                    {
+                        Field<MenuItem>(form, "SyncMenuItem").PerformClick();
+                    }
+                    Assert.True(Field<bool>(form, "_isSyncing"));
+                };
+                var shown = RunUi(start, _ => !Field<bool>(form, "_isSyncing"), onForm ?? (f => { }));
                 form.Close();
                 return shown;
             }
@@ -214,9 +222,10 @@ namespace Tests
             Assert.Equal(all, Names(google.GetAllLists(), "Work"));
             Assert.Equal(all, Names(device.GetOutlookTasks(), "Work"));
 
-            // A second sync changes nothing on either side.
+            // A second sync, on the next start, changes nothing on either side.
             long syncPoint = _server.Data.SyncPoint;
             string store = File.ReadAllText(Path.Combine(_dir, "store.xml"));
+            MobileContext.Config.AutoSyncOnStart = true;
             Assert.Empty(Sync());
             Assert.Equal(syncPoint, _server.Data.SyncPoint);
             Assert.Equal(store, File.ReadAllText(Path.Combine(_dir, "store.xml")));

@@ -13,6 +13,7 @@ using Business.Logic;
 using EvvoMex.Json;
 using FormsTest;
 using FormsTest.Entities;
+using FormsTest.Logic;
 using Microsoft.Office.Interop.Outlook;
 using Xunit;
 using Exception = System.Exception;
@@ -27,6 +28,8 @@ namespace Tests
     {
         public readonly GoogleServer.Server Server;
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "sync-server-" + Guid.NewGuid().ToString("N"));
+        // The syncs save the config where the program keeps it; the user's own is put back after.
+        private readonly object _savedConfig = RegistrySaver.GetTorsaRioKey(false).GetValue("data");
 
         public SyncFixture()
         {
@@ -43,6 +46,8 @@ namespace Tests
         {
             Server.Stop();
             Directory.Delete(_dir, true);
+            if (_savedConfig != null) RegistrySaver.GetTorsaRioKey(true).SetValue("data", _savedConfig);
+            else RegistrySaver.GetTorsaRioKey(true).DeleteValue("data", false);
             Environment.SetEnvironmentVariable("OUTLOOK_STORE", null);
         }
     }
@@ -326,7 +331,7 @@ namespace Tests
         /// <summary>
         /// Answers the question as the user would in the message box.
         /// </summary>
-        private class Resolver : FormsTest.Logic.DupeNameResolver
+        private class Resolver : DupeNameResolver
         {
             public bool Answer;
 
