@@ -74,6 +74,11 @@ namespace Tests
             }
         }
 
+        static string[] Ordered(TasksRoot root, string list)
+        {
+            return root.GetListByName(list).SortedByOrdinal().child_entity.Select(t => t.name).ToArray();
+        }
+
         static string[] Names(TasksRoot root, string list)
         {
             return root.GetListByName(list).child_entity.Select(t => t.name + (t.completed ? "+" : "")).OrderBy(n => n).ToArray();
@@ -187,9 +192,14 @@ namespace Tests
                 work.AddTask(t);
             }
             var device = new MobileOutlookApi();
+            foreach (string n in new[] { "P", "Q", "R" })
+            {
+                device.InsertTask(new Task(n) { Ordinal = n[0] }, "Errands");
+            }
 
             Assert.Empty(Sync());
             Assert.Equal(new[] { "A", "B", "C", "D", "E", "F" }, Names(device.GetOutlookTasks(), "Work"));
+            Assert.Equal(new[] { "P", "Q", "R" }, Ordered(google.GetAllLists(), "Errands"));
 
             // The device's stamps count whole seconds.
             Thread.Sleep(1100);
@@ -229,6 +239,7 @@ namespace Tests
             Assert.Empty(Sync());
             Assert.Equal(syncPoint, _server.Data.SyncPoint);
             Assert.Equal(store, File.ReadAllText(Path.Combine(_dir, "store.xml")));
+            Assert.Equal(new[] { "P", "Q", "R" }, Ordered(device.GetOutlookTasks(), "Errands"));
         }
     }
 }

@@ -42,7 +42,11 @@ namespace Business.Logic
             if (parentList.child_entity != null && parentList.child_entity.Count > 0)
             {
                 Task lastTask = parentList.child_entity[parentList.child_entity.Count - 1];
-                a.prior_sibling_id = lastTask.GoogleId;
+                // A task already placed in the list goes after the task before it (first: at the top).
+                int at = parentList.child_entity.IndexOf(task);
+                if (at >= 0)
+                    lastTask = at > 0 ? parentList.child_entity[at - 1] : null;
+                a.prior_sibling_id = lastTask == null ? null : lastTask.GoogleId;
                 a.index = parentList.GetMaxIndex() + 1;
             }
 
