@@ -79,6 +79,11 @@ namespace Tests
             return root.GetListByName(list).SortedByOrdinal().child_entity.Select(t => t.name).ToArray();
         }
 
+        static string ParentOf(TasksRoot root, string list, string name)
+        {
+            return root.GetListByName(list).child_entity.Single(t => t.name == name).ParentTask?.name;
+        }
+
         static string[] Names(TasksRoot root, string list)
         {
             return root.GetListByName(list).child_entity.Select(t => t.name + (t.completed ? "+" : "")).OrderBy(n => n).ToArray();
@@ -196,10 +201,18 @@ namespace Tests
             {
                 device.InsertTask(new Task(n) { Ordinal = n[0] }, "Errands");
             }
+            // As the move bar indents R under Q.
+            var errands = device.GetOutlookTasks().GetListByName("Errands");
+            Task q = errands.child_entity.Single(t => t.name == "Q"), r = errands.child_entity.Single(t => t.name == "R");
+            errands.SetTaskParent(r, q.id);
+            device.UpdateTask(r, null, true);
+            device.UpdateTask(q, null, true);
 
             Assert.Empty(Sync());
             Assert.Equal(new[] { "A", "B", "C", "D", "E", "F" }, Names(device.GetOutlookTasks(), "Work"));
             Assert.Equal(new[] { "P", "Q", "R" }, Ordered(google.GetAllLists(), "Errands"));
+            Assert.Equal("Q", ParentOf(google.GetAllLists(), "Errands", "R"));
+            Assert.Equal("Q", ParentOf(device.GetOutlookTasks(), "Errands", "R"));
 
             // The device's stamps count whole seconds.
             Thread.Sleep(1100);

@@ -412,7 +412,7 @@ namespace Business.Logic
 						// parent task.
 						clone.child_id = null; // We want the task-merge to set the parent task set via parent list
 						clone.SetNewId(); //So that it is not registered with same id as outlook task
-						oTask.id = clone.id; // We want two tasks - in lack of MailID i use the ID instead
+						oTask.SetNewId(clone.id); // We want two tasks - in lack of MailID i use the ID instead; the parent's child ids follow
 						gCorrespondingList.Insert(0, clone); //Parent task set here
 						// Only adopt the clone's list id when the Outlook list has no Google id
 						// yet and the clone's list id is not a temporary one.
@@ -514,6 +514,18 @@ namespace Business.Logic
                     }
                     _outlook.SetGoogleId(outlookTask, true);
                 }
+			}
+			// Google creates every new task at the top level: a subtask now goes under its parent, after its prior sibling.
+			foreach (KeyValuePair<Task, Task> taskPair in tasksWithChangedIds.OrderBy(p => p.Key.Ordinal))
+			{
+				TaskList gList = taskPair.Value.ParentList;
+				Task parent = taskPair.Key.ParentTask == null || gList == null ? null : gList.GetTask(taskPair.Key.ParentTask.id);
+				if (parent != null && parent.HasGoogleId && taskPair.Value.ParentTask != parent)
+				{
+					Task prior = taskPair.Key.GetPriorTask();
+					taskPair.Value.SetNewParent(parent);
+					_google.MoveTaskInternally(taskPair.Value, prior == null ? null : gList.GetTask(prior.id));
+				}
 			}
 			tasksWithChangedIds.Clear();
 		}
