@@ -1,7 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using Business.Entities;
 using Business.Logic;
 using EvvoMex.Json;
 using EvvoMex.Web;
@@ -88,6 +94,109 @@ namespace Tests
             Context.Session.InitOauthLogin();
             Assert.Equal(LoginResult.RefreshTokenInvalid, Context.Session.Login());
             Assert.False(Context.Session.OAuthLogin.IsLoggedIn);
+        }
+
+        /// <summary>
+        /// Records the error windows instead of showing them, so nothing waits on a modal dialog.
+        /// </summary>
+        private class ErrorRecorder : ErrorForm.DialogGateway
+        {
+            public readonly List<string> Shown = new List<string>();
+
+            public override void ShowDialog(ErrorForm form)
+            {
+                Shown.Add(form.Text + ": " + (form.ErrorPackage == null ? "" : form.ErrorPackage.ExceptionMessage));
+                form.Dispose();
+            }
+        }
+
+        private static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        }
+
+        private string[] ServerTasks(string list)
+        {
+            string id = _server.Data.Lists.Single(l => l.Title == list).Id;
+            return _server.Data.Tasks.Where(t => t.ListId == id).Select(t => t.Title).ToArray();
+        }
+
+        [Fact]
+        public void HiddenButtonOpensTaskEditorWhoseButtonsChangeTheServerLists()
+        {
+            Context.SetOauthTokenProcessorFromConfig();
+            Context.Session.InitOauthLogin();
+            Context.Session.OAuthLogin.ProcessManualToken(Code(Context.Session.OAuthLogin));
+            var seed = new GoogleOfficialApi(false, 1, false);
+            TaskList first = ((GoogleApi)seed).GetAllLists().lists[0];
+            foreach (string name in new[] { "T1", "T2" })
+                seed.CreateTask(first, new Business.Entities.Task { name = name }, null);
+            seed.CreateList(new TaskList("Alpha"));
+            string firstTitle = _server.Data.Lists[0].Title;
+
+            var saved = ErrorForm.DefaultDialogGateway;
+            var recorder = new ErrorRecorder();
+            ErrorForm.DefaultDialogGateway = recorder;
+            Exception failure = null;
+            var ui = new Thread(() =>
+            {
+                var host = new Form();
+                var uc = new FormsTest.UserControls.OAuthStateUserControl();
+                host.Controls.Add(uc);
+                host.Shown += (s, e) =>
+                {
+                    try
+                    {
+                        typeof(FormsTest.UserControls.OAuthStateUserControl).GetMethod("button1_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(uc, new object[] { uc, EventArgs.Empty });
+                        var ed = System.Windows.Forms.Application.OpenForms.OfType<FormsTest.Forms.TaskEditor>().Single();
+                        var tabs = Field<TabControl>(ed, "tabControl1");
+                        var name = Field<TextBox>(ed, "ListNameTextBox");
+                        Assert.Equal(2, tabs.TabPages.Count);
+                        Assert.Equal("Alpha", tabs.TabPages[1].Text);
+
+                        name.Text = "Gamma";
+                        Field<Button>(ed, "CreateListButton").PerformClick();
+                        Assert.NotNull(ServerTasks("Gamma"));
+
+                        tabs.SelectedIndex = 1;
+                        name.Text = "Beta";
+                        Field<Button>(ed, "RenameListButton").PerformClick();
+                        Assert.Equal("Beta", tabs.TabPages[1].Text);
+                        Assert.DoesNotContain(_server.Data.Lists, l => l.Title == "Alpha");
+
+                        Field<Button>(ed, "MoveButton").PerformClick();
+                        Assert.Single(ServerTasks("Beta"));
+                        Assert.Single(ServerTasks(firstTitle));
+
+                        Field<Button>(ed, "DelListbutton").PerformClick();
+                        Assert.DoesNotContain(_server.Data.Lists, l => l.Title == "Beta");
+                        Assert.Single(tabs.TabPages.Cast<TabPage>());
+                        ed.Close();
+                    }
+                    catch (Exception ex)
+                    {
+                        failure = ex;
+                    }
+                    host.Close();
+                };
+                System.Windows.Forms.Application.Run(host);
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            try
+            {
+                Assert.True(ui.Join(60000), "the editor's thread did not end");
+            }
+            finally
+            {
+                ErrorForm.DefaultDialogGateway = saved;
+            }
+            if (failure != null)
+                throw new Exception("Editor step failed", failure);
+            Assert.Empty(recorder.Shown);
+            // Closing the editor deletes no task that it showed.
+            Assert.Single(ServerTasks(firstTitle));
         }
     }
 }

@@ -109,6 +109,8 @@ namespace FormsTest
 
         private void TaskListGridView_RowsRemoved(object sender, DataGridViewRowsRemovedEventArgs e)
         {
+            // The grid also removes its empty new-row when it binds; that row holds no task.
+            if (_tasks.child_entity == null || e.RowIndex >= _tasks.child_entity.Count) return;
             try
             {
                 Task task = _tasks.child_entity[e.RowIndex];
@@ -132,6 +134,8 @@ namespace FormsTest
 
         protected override void Dispose(bool disposing)
         {
+            // Disposing the grid clears its rows, which is no deletion by the user.
+            TaskListGridView.RowsRemoved -= TaskListGridView_RowsRemoved;
             if (disposing && (components != null))
             {
                 components.Dispose();
