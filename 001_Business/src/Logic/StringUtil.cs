@@ -23,7 +23,7 @@ namespace Business.Logic
         /// </summary>
         public static string GoogleEncode(string s)
         {
-            return HttpUtility.UrlEncode(s, Encoding.UTF8);
+            return UrlEncode(s);
         }
 
         public static string UrlEncode(string s)

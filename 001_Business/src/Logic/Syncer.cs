@@ -38,14 +38,6 @@ namespace Business.Logic
 
 		public IEventLogger EventLogger { get; set; }
 
-		/// <summary>
-		/// Default settings; each commit runs at once.
-		/// </summary>
-		public Syncer(GoogleApi googleApi, IOutlookApi outlookApi)
-			: this(googleApi, outlookApi, new SyncConfig(), new TransactionHandler(false, 1))
-		{
-		}
-
 		public Syncer(GoogleApi googleApi, IOutlookApi outlookApi, SyncConfig config, TransactionHandler handler)
 		{
 			_outlook = outlookApi;
