@@ -96,6 +96,18 @@ namespace Tests
 
             var done = new ManualResetEvent(false);
             Context.Session.SessionComplete += () => done.Set();
+            // After the trial, the add-in's request shows the purchase form and syncs nothing.
+            Context.Config.InstalledDate = DateTime.Today.AddDays(-31);
+            new Thread(() =>
+            {
+                Form purchase = null;
+                SpinWait.SpinUntil(() => (purchase = System.Windows.Forms.Application.OpenForms.OfType<FormsTest.Forms.PurchaseTorsaRio>().FirstOrDefault()) != null, 10000);
+                purchase?.Invoke(new MethodInvoker(purchase.Close));
+            }).Start();
+            service.SyncNow();
+            var worker = (System.ComponentModel.BackgroundWorker)typeof(FormsTest.Entities.Session).GetField("_syncWorker", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Context.Session);
+            Assert.False(worker.IsBusy, "synced after the trial");
+            Context.Config.InstalledDate = DateTime.Today;
             service.SyncNow();
             Assert.True(done.WaitOne(60000), "sync ended");
             Assert.Null(Context.Session.LastRunEx);

@@ -244,6 +244,9 @@ namespace Tests
             var all = new[] { "A changed", "B+", "D changed", "E+", "G", "H+" };
             Assert.Equal(all, Names(google.GetAllLists(), "Work"));
             Assert.Equal(all, Names(device.GetOutlookTasks(), "Work"));
+            // H, added last on the device, is last on both sides.
+            Assert.Equal("G,H", string.Join(",", Ordered(google.GetAllLists(), "Work").Skip(4)));
+            Assert.Equal("G,H", string.Join(",", Ordered(device.GetOutlookTasks(), "Work").Skip(4)));
 
             // A second sync, on the next start, changes nothing on either side.
             long syncPoint = _server.Data.SyncPoint;

@@ -200,6 +200,32 @@ namespace Tests
             Assert.True(o.Single(t => t.Subject == "Milk 2L").Ordinal < o.Single(t => t.Subject == "Eggs").Ordinal);
         }
 
+        [Fact]
+        public void NewOutlookTasksKeepTheirOrderOnBothSides()
+        {
+            Config.SkipOrderSync = false;
+            string[] names = { "One", "Two", "Three", "Four" };
+            for (int i = 0; i < names.Length; i++)
+            {
+                TaskItem t = AddOutlookTask(names[i], "Work");
+                t.Ordinal = i + 1;
+                t.Save();
+            }
+            // Google changed last, so its order is the master.
+            Thread.Sleep(1100);
+            _server.Data.Lists.Add(new GoogleServer.ListItem { Id = "home", Title = "Home", Updated = DateTime.UtcNow });
+            _server.Data.Tasks.Add(new GTask { Id = "milk", ListId = "home", Title = "Milk", Updated = DateTime.UtcNow });
+
+            for (int i = 0; i < 2; i++)
+            {
+                Run(new SyncBatchAction());
+                Assert.Equal(names, _server.Data.Tasks.Where(t => t.ListId != "home").Select(t => t.Title));
+                TaskItem[] work = OutlookTasks().Where(t => t.Subject != "Milk").ToArray();
+                Assert.Equal(names, work.OrderBy(t => t.Ordinal).Select(t => t.Subject));
+                Assert.Equal(names.Length, work.Select(t => t.Ordinal).Distinct().Count());
+            }
+        }
+
         private static MailItem AddMail(string subject, DateTime due)
         {
             var mail = (MailItem)Outlook.GetDefaultFolder(OlDefaultFolders.olFolderInbox).Items.Add(OlItemType.olMailItem);
@@ -250,10 +276,18 @@ namespace Tests
             Assert.Equal(new DateTime(2030, 5, 9), Mail(invoice).TaskDueDate);
             Assert.Equal(new[] { "Invoice", "Lunch at noon" }, GoogleNames("Follow up"));
 
+            // Flagged again after its task was deleted: synced as a new task, and the flag stays.
+            m = Mail(party);
+            m.ReminderSet = true;
+            m.Save();
+            Run(new SyncBatchAction());
+            Assert.True(Mail(party).ReminderSet);
+            Assert.Equal(new[] { "Invoice", "Lunch at noon", "Party" }, GoogleNames("Follow up"));
+
             _server.Data.Tasks.Single(t => t.Title == "Invoice").Completed = DateTime.UtcNow.ToString("o");
             Run(new SyncBatchAction());
             Assert.False(Mail(invoice).ReminderSet);
-            Assert.Equal(new[] { "Lunch at noon" }, GoogleNames("Follow up"));
+            Assert.Equal(new[] { "Lunch at noon", "Party" }, GoogleNames("Follow up"));
         }
 
         private static void Commit()

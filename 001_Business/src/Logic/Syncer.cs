@@ -400,6 +400,7 @@ namespace Business.Logic
 						// Outlook task is pointed at that same id. The pair is recorded so the id
 						// Google assigns can be stored back after commit.
 						Task clone = oTask.Clone();
+						clone.Ordinal = oTask.Ordinal;
 						// Clearing the parent link lets the insert into the Google list set the
 						// parent task.
 						clone.child_id = null; // We want the task-merge to set the parent task set via parent list
@@ -507,16 +508,19 @@ namespace Business.Logic
                     _outlook.SetGoogleId(outlookTask, true);
                 }
 			}
-			// Google creates every new task at the top level: a subtask now goes under its parent, after its prior sibling.
+			// Google creates every new task at the top of the list: it now goes under its parent, after the task
+			// before it by ordinal, so Google holds the order that the order sync counts on.
 			foreach (KeyValuePair<Task, Task> taskPair in tasksWithChangedIds.OrderBy(p => p.Key.Ordinal))
 			{
 				TaskList gList = taskPair.Value.ParentList;
 				Task parent = taskPair.Key.ParentTask == null || gList == null ? null : gList.GetTask(taskPair.Key.ParentTask.id);
-				if (parent != null && parent.HasGoogleId && taskPair.Value.ParentTask != parent)
-				{
-					Task prior = taskPair.Key.GetPriorTask();
+				bool toParent = parent != null && parent.HasGoogleId && taskPair.Value.ParentTask != parent;
+				if (toParent)
 					taskPair.Value.SetNewParent(parent);
-					_google.MoveTaskInternally(taskPair.Value, prior == null ? null : gList.GetTask(prior.id));
+				Task prior = gList == null ? null : taskPair.Value.GetPriorTask();
+				if (toParent || (parent == null && prior != null))
+				{
+					_google.MoveTaskInternally(taskPair.Value, prior);
 				}
 			}
 			tasksWithChangedIds.Clear();
@@ -1150,6 +1154,7 @@ namespace Business.Logic
 			Task clone = gTask.Clone();
 			clone.OutlookId = outlookId;
 			clone.id = null;
+			clone.IsMail = true;
 			_outlook.SetGoogleId(clone);
 		}
 

@@ -1693,6 +1693,10 @@ namespace FormsTest.Forms
 
                 CommonDialogs.CheckForAccountChange(this);
                 var folderChangeDialogResult = CommonDialogs.CheckForOutlookFolderChange(this, testRun);
+                if (folderChangeDialogResult == DialogResult.Cancel)
+                {
+                    return;
+                }
                 
                 bool forceFullSync = folderChangeDialogResult == DialogResult.Yes;
                 if (!forceFullSync)

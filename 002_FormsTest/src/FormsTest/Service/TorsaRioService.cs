@@ -32,12 +32,15 @@ namespace FormsTest.Service
         }
 
         /// <summary>
-        /// Starts the same background sync as the hidden BgSync button; a request during a running
-        /// sync is dropped by the session.
+        /// Starts the same background sync as the hidden BgSync button, unless the trial has
+        /// expired; a request during a running sync is dropped by the session.
         /// </summary>
         public void SyncNow()
         {
-            FormsTest.Context.Session.BeginBatch(new Business.Entities.SyncBatchAction());
+            if (!FormsTest.Context.Config.IsTrialExpired())
+            {
+                FormsTest.Context.Session.BeginBatch(new Business.Entities.SyncBatchAction());
+            }
         }
     }
 }
