@@ -154,6 +154,27 @@ namespace Tests
                         Assert.Equal(2, tabs.TabPages.Count);
                         Assert.Equal("Alpha", tabs.TabPages[1].Text);
 
+                        // Grid edits as the user makes them: rename, tick, add, edit the added row, delete.
+                        var grid = Field<DataGridView>(tabs.TabPages[0].Controls[0], "TaskListGridView");
+                        Action<int, int, object> edit = (row, col, value) =>
+                        {
+                            grid.CurrentCell = grid.Rows[row].Cells[col];
+                            grid.BeginEdit(true);
+                            if (col == 1) grid.EditingControl.Text = (string)value;
+                            else ((IDataGridViewEditingCell)grid.CurrentCell).EditingCellFormattedValue = value;
+                            typeof(DataGridView).GetMethod("ProcessEnterKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { Keys.Enter });
+                            System.Windows.Forms.Application.DoEvents();
+                        };
+                        edit(0, 1, "R1");
+                        edit(0, 0, true);
+                        edit(2, 1, "N");
+                        edit(2, 1, "N2");
+                        Assert.Equal(new[] { "N2", "R1", "T1" }, ServerTasks(firstTitle).OrderBy(t => t));
+                        Assert.NotNull(_server.Data.Tasks.Single(t => t.Title == "R1").Completed);
+                        grid.Rows.RemoveAt(1);
+                        edit(1, 1, "N3");
+                        Assert.Equal(new[] { "N3", "R1" }, ServerTasks(firstTitle).OrderBy(t => t));
+
                         name.Text = "Gamma";
                         Field<Button>(ed, "CreateListButton").PerformClick();
                         Assert.NotNull(ServerTasks("Gamma"));

@@ -64,12 +64,6 @@ namespace FormsTest
             }
         }
 
-        private int _insertingRowIndex = -1;
-        private void TaskListGridView_UserAddedRow(object sender, DataGridViewRowEventArgs e)
-        {
-            _insertingRowIndex = e.Row.Index - 1;
-        }
-
         private void TaskListGridView_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
 
@@ -78,9 +72,17 @@ namespace FormsTest
 
         private void TaskListGridView_CellValidated(object sender, DataGridViewCellEventArgs e)
         {
+            // Mono raises this before the edited value is in the row, and puts a new row in Rows
+            // only once its edit ends: the row is read after the grid is done with the edit.
+            if (sender == TaskListGridView)
+            {
+                BeginInvoke(new DataGridViewCellEventHandler(TaskListGridView_CellValidated), this, e);
+                return;
+            }
             try
             {
-                if (_insertingRowIndex != -1 && e.ColumnIndex == 1)
+                // A row past the tasks is one the user added.
+                if (e.RowIndex >= _tasks.child_entity.Count && e.ColumnIndex == 1)
                 {
 
                     String name = (String)TaskListGridView.Rows[e.RowIndex].Cells[1].Value;
@@ -88,7 +90,7 @@ namespace FormsTest
                     task.name = name;
                        
                     Context.Session.GoogleApi.CreateTask(_tasks, task);
-                    _insertingRowIndex = -1;
+                    _tasks.AddTask(task);
                 }
                 else
                 {
@@ -114,6 +116,8 @@ namespace FormsTest
             try
             {
                 Task task = _tasks.child_entity[e.RowIndex];
+                // The tasks keep the grid's order, in which the later rows move up.
+                _tasks.child_entity.RemoveAt(e.RowIndex);
                 Context.Session.GoogleApi.DeleteTask(task);
             }
             catch (Exception ex)
@@ -169,7 +173,6 @@ namespace FormsTest
             this.TaskListGridView.CellDoubleClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.TaskListGridView_CellDoubleClick);
             this.TaskListGridView.CellValidated += new System.Windows.Forms.DataGridViewCellEventHandler(this.TaskListGridView_CellValidated);
             this.TaskListGridView.RowsRemoved += new System.Windows.Forms.DataGridViewRowsRemovedEventHandler(this.TaskListGridView_RowsRemoved);
-            this.TaskListGridView.UserAddedRow += new System.Windows.Forms.DataGridViewRowEventHandler(this.TaskListGridView_UserAddedRow);
             // 
             // CompletedColumn
             // 
