@@ -53,9 +53,10 @@ namespace Tests
 
         /// <summary>
         /// Starts the program's main form and, unless it syncs on start, runs its Synchronize menu
-        /// item; returns the captions of the message boxes shown.
+        /// item, then, after beforeSecondSync, once more on the same form; returns the captions of the
+        /// message boxes shown.
         /// </summary>
-        static List<string> Sync(Action<Form> onForm = null)
+        static List<string> Sync(Action<Form> onForm = null, Action beforeSecondSync = null)
         {
             using (var form = new TaskForm())
             {
@@ -69,6 +70,11 @@ namespace Tests
                     Assert.True(Field<bool>(form, "_isSyncing"));
                 };
                 var shown = RunUi(start, _ => !Field<bool>(form, "_isSyncing"), onForm ?? (f => { }));
+                if (beforeSecondSync != null)
+                {
+                    beforeSecondSync();
+                    shown.AddRange(RunUi(start, _ => !Field<bool>(form, "_isSyncing"), onForm ?? (f => { })));
+                }
                 form.Close();
                 return shown;
             }
@@ -155,6 +161,8 @@ namespace Tests
             Assert.Empty(SignIn("secret"));
             Assert.Equal("user@example.com", MobileContext.Config.Username);
             Assert.Contains(MobileContext.Config.Cookies, c => c.Name == "GTL");
+            MobileContext.Config.Save();
+            Assert.Contains(Config.Load().Cookies, c => c.Name == "GTL");
             Assert.False(File.Exists(Path.Combine(_dir, SyncHistory.FileName)));
         }
 
@@ -166,14 +174,15 @@ namespace Tests
             // As http_proxy does for the program: the licence host reaches the stand-in.
             WebRequest.DefaultWebProxy = new WebProxy(_server.BaseUrl);
             bool sent = false;
-            var shown = Sync(f =>
+            Action<Form> send = f =>
             {
                 if (f is ErrorForm && !sent)
                 {
                     sent = true;
                     f.BeginInvoke(new Action(Field<Button>(f, "ErrorReportButton").PerformClick));
                 }
-            });
+            };
+            var shown = Sync(send);
 
             Assert.True(sent);
             Assert.Equal(new[] { "Confirm submission", "Done" }, shown);
@@ -181,6 +190,13 @@ namespace Tests
             Assert.StartsWith("TorsaRio mobile ", call.Elements().First().Value);
             // Google's package: the page that came instead of the task index.
             Assert.Single(ObjectStreamer.StringToObject<LoginErrorPackage>(call.Elements().Last().Value).HttpLogs);
+
+            // A sync that can't reach Google, after one that worked: the report tells of this failure.
+            Assert.Empty(SignIn("secret"));
+            sent = false;
+            Assert.Equal(new[] { "Confirm submission", "Done" }, Sync(send, () => GoogleLogin.GoogleBaseUrl = "http://127.0.0.1:1"));
+            call = XElement.Load(Directory.GetFiles(Path.Combine(_dir, "server"), "PostError-*.xml").Max());
+            Assert.Contains("refused", ObjectStreamer.StringToObject<SyncErrorPackage>(call.Elements().Last().Value).ExceptionMessage);
         }
 
         [Fact]

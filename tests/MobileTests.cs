@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -167,6 +168,28 @@ namespace Tests
         }
 
         [Fact]
+        public void LeftHandedSettingMovesTheCheckBoxesOfEveryList()
+        {
+            Seed(Item(1, "A", "Home", 1) + Item(2, "B", "Work", 1));
+            using (var form = new TaskForm())
+            {
+                form.Show();
+                var timer = new Timer { Interval = 50 };
+                timer.Tick += delegate
+                {
+                    timer.Stop();
+                    var settings = Application.OpenForms.OfType<SettingsForm>().Single();
+                    Field<RadioButton>(Field<SettingsUserControl>(settings, "_settingsControl"), "radioButton1").Checked = true;
+                    Call(settings, "DoneMenuItem_Click", null, EventArgs.Empty);
+                };
+                timer.Start();
+                Call(form, "ShowSettings");
+                var rows = Field<Dictionary<string, SmoothListbox>>(form, "_listControls").Values.SelectMany(l => l.Items.OfType<CheckTaskControl>());
+                Assert.Equal(new[] { false, false }, rows.Select(c => c.CheckBoxAtRight));
+            }
+        }
+
+        [Fact]
         public void SettingsAreSavedAndWipeEmptiesTheStoreAndHistory()
         {
             Seed(Item(1, "A", "Home", 1));
@@ -184,6 +207,7 @@ namespace Tests
             }
             var loaded = Config.Load();
             Assert.False(loaded.IsNew);
+            Assert.Null(loaded.Cookies);
             Assert.False(loaded.RightHandedCheckBoxes);
             Assert.Equal(FontSizeEnum.Large, loaded.FontSize);
             Assert.Equal(5, loaded.MaxTasksPerPage);

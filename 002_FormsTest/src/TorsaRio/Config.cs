@@ -76,7 +76,13 @@ namespace TorsaRio
             }
             using (var stream = File.OpenRead(FilePath))
             {
-                return (Config)new XmlSerializer(typeof(Config)).Deserialize(stream);
+                var config = (Config)new XmlSerializer(typeof(Config)).Deserialize(stream);
+                // A config saved signed out comes back with an empty collection, not null.
+                if (config.Cookies != null && config.Cookies.Count == 0)
+                {
+                    config.Cookies = null;
+                }
+                return config;
             }
         }
 

@@ -509,15 +509,17 @@ namespace TorsaRio
         }
         void SetRightOrLeftHanded()
         {
-            if (_currentListControl == null)
+            if (_listControls == null)
             {
                 return;
             }
 
-            var ctls = GetCheckTaskControls(_currentListControl);
-            foreach (var c in ctls)
+            foreach (var lc in _listControls.Values)
             {
-                c.CheckBoxAtRight = MobileContext.Config.RightHandedCheckBoxes;
+                foreach (var c in GetCheckTaskControls(lc))
+                {
+                    c.CheckBoxAtRight = MobileContext.Config.RightHandedCheckBoxes;
+                }
             }
         }
         void SetFontSize()
@@ -545,6 +547,7 @@ namespace TorsaRio
         void SynchronizeAsync(bool showProgress)
         {
             _syncProgressControl = null;
+            _syncer = null;
             if (showProgress)
             {
                 _syncProgressControl = new SyncProgressControl();
