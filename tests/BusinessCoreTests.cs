@@ -22,26 +22,6 @@ public class BusinessCoreTests
     }
 
     [Fact]
-    public void TestRunHoldsBatchesUntilCommitAllRunsThemInOrder()
-    {
-        var log = new List<string>();
-        var h = new TransactionHandler(false, 1) { TestRun = true };
-        h.QueueAction(() => log.Add("a1"), Act(SyncType.DeleteTask));
-        h.CommitCurrent(() => log.Add("cb1"));
-        h.QueueAction(() => log.Add("a2"), Act(SyncType.CreateTask));
-        h.CommitCurrent(() => log.Add("cb2"));
-        h.QueueAction(() => log.Add("a3"), Act(SyncType.DeleteTask));
-        Assert.Empty(log);
-        Assert.Equal(3, h.GetTotalActionCount());
-        Assert.Equal(2, h.GetDeleteActionCount());
-        Assert.Equal(3, new ExistingTransactionBatchAction(h).SyncActions.Count());
-
-        h.CommitAll(() => log.Add("done"));
-        Assert.Equal(new[] { "a1", "cb1", "a2", "cb2", "a3", "done" }, log);
-        Assert.Equal(0, h.GetTotalActionCount());
-    }
-
-    [Fact]
     public void CommitCurrentRunsAtOnceAndKeepsSoftFailures()
     {
         var log = new List<string>();

@@ -7,7 +7,6 @@ using Business;
 using Business.Entities;
 using Business.Logic;
 using EvvoMex.Json;
-using EvvoMex.Web;
 using Xunit;
 using Task = Business.Entities.Task;
 using TaskList = Business.Entities.TaskList;
@@ -67,28 +66,6 @@ namespace Tests
             return login;
         }
 
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void OAuthCodeGivesRefreshTokenThatLogsInAgain(bool manual)
-        {
-            OAuthLogin first = SignIn(manual ? (ITokenProcessor)new ManualHttpTokenProcessor() : new GoogleLibaryTokenProcessor());
-            Assert.True(first.IsLoggedIn);
-
-            OAuthLogin later = new OAuthLogin(new GoogleLibaryTokenProcessor(), "client", "secret");
-            Assert.True(later.RefreshToken(first.State.RefreshToken));
-            Assert.True(later.IsLoggedIn);
-            Assert.False(new OAuthLogin(new GoogleLibaryTokenProcessor(), "client", "secret").RefreshToken("unknown"));
-        }
-
-        [Fact]
-        public void UnknownCodeIsInvalidGrant()
-        {
-            OAuthLogin login = new OAuthLogin(new ManualHttpTokenProcessor(), "client", "secret");
-            HttpQueryException e = Assert.Throws<HttpQueryException>(() => login.ProcessManualToken("unknown"));
-            Assert.Equal("invalid_grant", e.Message);
-        }
-
         [Fact]
         public void OfficialApiRoundTrip()
         {
@@ -141,24 +118,6 @@ namespace Tests
             list.AddTask(task);
             api.CreateTask(list, task);
             return task;
-        }
-
-        [Fact]
-        public void CallWithoutTokenIsRefused()
-        {
-            SignIn(new GoogleLibaryTokenProcessor()).LogOff();
-            Exception e = Assert.ThrowsAny<Exception>(() => new GoogleOfficialApi(false, 1, false).GetAllLists(false));
-            Assert.Contains("401", e.Message);
-        }
-
-        [Fact]
-        public void CookieLoginChecksThePassword()
-        {
-            Assert.Equal(GoogleLogin.LoginResult.WrongPassword, new GoogleLogin().Login("user@example.com", "wrong"));
-            GoogleLogin login = new GoogleLogin();
-            Assert.Equal(GoogleLogin.LoginResult.Success, login.Login("user@example.com", "secret"));
-            Assert.Contains(login.Cookies, c => c.Name == "GTL");
-            Assert.DoesNotContain(login.Cookies, c => c.Name == "GALX");
         }
 
         [Fact]

@@ -1,8 +1,6 @@
 using System;
 using Csla;
-using Rsl.WebHelper;
 using System.Net;
-using Rsl;
 using System.Reflection;
 using System.IO;
 using EvvoMex.Core;

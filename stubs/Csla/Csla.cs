@@ -1,4 +1,4 @@
-// Stand-in for the CSLA .NET framework (Csla.dll): managed properties, new/dirty state, parent, validation rules, lists and the WinForms helpers this project calls.
+// Stand-in for the CSLA .NET framework (Csla.dll): managed properties, parent, validation rules, lists and the WinForms helpers this project calls.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -18,7 +18,6 @@ namespace Csla.Core
     /// <summary>Per-property read/write permission, checked by ReadWriteAuthorization.</summary>
     public interface IAuthorizeReadWrite
     {
-        bool CanReadProperty(string propertyName);
         bool CanWriteProperty(string propertyName);
     }
 
@@ -31,11 +30,9 @@ namespace Csla.Core
     {
         public ErrorEventArgs(object originalSender, Exception error)
         {
-            OriginalSender = originalSender;
             Error = error;
         }
 
-        public object OriginalSender { get; private set; }
         public Exception Error { get; private set; }
     }
 }
@@ -57,18 +54,16 @@ namespace Csla
         public PropertyInfo(string name, string friendlyName, T defaultValue)
         {
             Name = name;
-            FriendlyName = friendlyName;
             DefaultValue = defaultValue;
         }
 
         public string Name { get; private set; }
-        public string FriendlyName { get; private set; }
         public T DefaultValue { get; private set; }
     }
 
     /// <summary>
-    /// Holds managed property values, tracks new/dirty/child state and runs the validation rules
-    /// of a property when it changes. Only get-only public members, so XmlSerializer saves just
+    /// Holds managed property values and runs the validation rules of a property when it
+    /// changes. Only get-only public members, so XmlSerializer saves just
     /// the subclass's own properties.
     /// </summary>
     [Serializable]
@@ -76,9 +71,6 @@ namespace Csla
         where T : BusinessBase<T>
     {
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
-        private bool _isNew = true;
-        private bool _isDirty = true;
-        private bool _isChild;
         [NonSerialized]
         private object _parent;
         [NonSerialized]
@@ -117,14 +109,8 @@ namespace Csla
             PropertyHasChanged(info.Name);
         }
 
-        protected void LoadProperty<P>(PropertyInfo<P> info, P value)
-        {
-            _values[info.Name] = value;
-        }
-
         protected virtual void PropertyHasChanged(string propertyName)
         {
-            MarkDirty();
             foreach (string name in ValidationRules.CheckRules(propertyName))
                 OnPropertyChanged(name);
         }
@@ -152,19 +138,11 @@ namespace Csla
         {
         }
 
-        public virtual bool CanReadProperty(string propertyName)
-        {
-            return true;
-        }
-
         public virtual bool CanWriteProperty(string propertyName)
         {
             return true;
         }
 
-        public bool IsNew { get { return _isNew; } }
-        public bool IsDirty { get { return _isDirty; } }
-        public bool IsChild { get { return _isChild; } }
         public virtual bool IsValid { get { return ValidationRules.IsValid; } }
 
         protected object Parent { get { return _parent; } }
@@ -174,11 +152,9 @@ namespace Csla
             _parent = parent;
         }
 
-        protected void MarkAsChild() { _isChild = true; }
-        protected void MarkNew() { _isNew = true; _isDirty = true; }
-        protected void MarkOld() { _isNew = false; _isDirty = false; }
-        protected void MarkDirty() { _isDirty = true; }
-        protected void MarkClean() { _isDirty = false; }
+        // Child and new/old state: nothing here reads them.
+        protected void MarkAsChild() { }
+        protected void MarkOld() { }
 
         string IDataErrorInfo.Error
         {
@@ -197,11 +173,8 @@ namespace Csla
         where T : BusinessListBase<T, C>
         where C : Core.IEditableBusinessObject
     {
-        private bool _isChild;
-
-        public bool IsChild { get { return _isChild; } }
-
-        protected void MarkAsChild() { _isChild = true; }
+        // Child state: nothing here reads it.
+        protected void MarkAsChild() { }
 
         protected override void InsertItem(int index, C item)
         {
@@ -222,8 +195,7 @@ namespace Csla.Validation
     public enum RuleSeverity
     {
         Error,
-        Warning,
-        Information
+        Warning
     }
 
     public class RuleArgs
@@ -298,12 +270,6 @@ namespace Csla.Validation
             return names;
         }
 
-        public void CheckRules()
-        {
-            foreach (string name in _rules.Select(r => r.Key).Distinct().ToList())
-                CheckRules(name);
-        }
-
         /// <summary>Descriptions of the broken rules of one property (or all when null) with this severity.</summary>
         public IEnumerable<string> Broken(string propertyName, RuleSeverity severity)
         {
@@ -331,12 +297,6 @@ namespace Csla.Windows
         public ReadWriteAuthorization(IContainer container)
         {
             if (container != null) container.Add(this);
-        }
-
-        public bool GetApplyAuthorization(Control source)
-        {
-            bool apply;
-            return _apply.TryGetValue(source, out apply) && apply;
         }
 
         public void SetApplyAuthorization(Control source, bool value)

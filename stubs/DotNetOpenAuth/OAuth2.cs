@@ -10,7 +10,6 @@ namespace DotNetOpenAuth.OAuth2
         string RefreshToken { get; set; }
         Uri Callback { get; set; }
         DateTime? AccessTokenIssueDateUtc { get; set; }
-        DateTime? AccessTokenExpirationUtc { get; set; }
         HashSet<string> Scope { get; }
     }
 
@@ -26,7 +25,6 @@ namespace DotNetOpenAuth.OAuth2
         public string RefreshToken { get; set; }
         public Uri Callback { get; set; }
         public DateTime? AccessTokenIssueDateUtc { get; set; }
-        public DateTime? AccessTokenExpirationUtc { get; set; }
         public HashSet<string> Scope { get; private set; }
     }
 

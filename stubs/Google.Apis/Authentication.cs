@@ -209,8 +209,6 @@ namespace Google.Apis.Authentication.OAuth2.DotNetOpenAuth
             if (reply["refresh_token"] != null)
                 state.RefreshToken = (string)reply["refresh_token"];
             state.AccessTokenIssueDateUtc = DateTime.UtcNow;
-            if (reply["expires_in"] != null)
-                state.AccessTokenExpirationUtc = DateTime.UtcNow.AddSeconds((double)reply["expires_in"]);
         }
     }
 }

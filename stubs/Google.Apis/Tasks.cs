@@ -30,8 +30,6 @@ namespace Google.Apis.Tasks.v1.Data
         public string Parent { get; set; }
         public string Position { get; set; }
         public string Updated { get; set; }
-        public bool? Deleted { get; set; }
-        public bool? Hidden { get; set; }
         public Google.Apis.Requests.RequestError Error { get; set; }
     }
 

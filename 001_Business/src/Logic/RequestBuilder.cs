@@ -13,8 +13,9 @@ namespace Business.Logic
         private long client_version = 12653266;
 
         /// <summary>
-        /// An empty list gets index 0 and no prior sibling. Otherwise the new task goes after the
-        /// last child. For example, with indices up to 4 the new task gets index 5.
+        /// An empty list gets index 0 and no prior sibling. Otherwise a task already in the list goes
+        /// after the task before it there (first: at the top), and one not in it after the last child.
+        /// The index follows the largest: for example, with indices up to 4 the new task gets index 5.
         /// </summary>
         internal Business.Entities.Actions.GoogleAction CreateTask(TaskList parentList, Task task)
         {
@@ -42,7 +43,6 @@ namespace Business.Logic
             if (parentList.child_entity != null && parentList.child_entity.Count > 0)
             {
                 Task lastTask = parentList.child_entity[parentList.child_entity.Count - 1];
-                // A task already placed in the list goes after the task before it (first: at the top).
                 int at = parentList.child_entity.IndexOf(task);
                 if (at >= 0)
                     lastTask = at > 0 ? parentList.child_entity[at - 1] : null;

@@ -9,10 +9,6 @@ using EvvoMex.Logic;
 using EvvoMex.Web;
 using CookieCollection = Business.Entities.CookieCollection;
 
-namespace Rsl.WebHelper
-{
-}
-
 namespace Business.Logic
 {
     /// <summary>

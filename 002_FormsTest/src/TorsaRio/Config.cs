@@ -32,6 +32,15 @@ namespace TorsaRio
     {
         public static string FileName = "TorsaRio.config.xml";
 
+        public Config()
+        {
+            MaxTasksPerPage = 20;
+            RightHandedCheckBoxes = true;
+            FontSize = FontSizeEnum.Medium;
+            AutoSyncIntervalMinutes = 60;
+            OutlookWinsSyncConflict = true;
+        }
+
         /// <summary>
         /// The Google session of the last sign-in; null when signed out.
         /// </summary>
@@ -39,15 +48,15 @@ namespace TorsaRio
         public string Username { get; set; }
         public bool IsGoogleAppsAccount { get; set; }
         public string GoogleAppsDomain { get; set; }
-        public int MaxTasksPerPage { get; set; } = 20;
-        public bool RightHandedCheckBoxes { get; set; } = true;
-        public FontSizeEnum FontSize { get; set; } = FontSizeEnum.Medium;
+        public int MaxTasksPerPage { get; set; }
+        public bool RightHandedCheckBoxes { get; set; }
+        public FontSizeEnum FontSize { get; set; }
         public bool IsLicenseAccepted { get; set; }
         public bool AutoSyncOnStart { get; set; }
         public bool AutoSyncOnClose { get; set; }
         public bool AutoSyncInBackground { get; set; }
-        public int AutoSyncIntervalMinutes { get; set; } = 60;
-        public bool OutlookWinsSyncConflict { get; set; } = true;
+        public int AutoSyncIntervalMinutes { get; set; }
+        public bool OutlookWinsSyncConflict { get; set; }
         public bool HideCompletedTasks { get; set; }
 
         [XmlIgnore]
