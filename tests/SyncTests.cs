@@ -36,14 +36,31 @@ namespace Tests
             Server = new GoogleServer.Server(0, _dir);
             Server.Start();
             var ready = new ManualResetEvent(false);
-            var ui = new Thread(() => { Context.DummyLabel = new Label(); Context.DummyLabel.CreateControl(); ready.Set(); System.Windows.Forms.Application.Run(); });
-            ui.IsBackground = true;
-            ui.Start();
+            _ui = new Thread(() =>
+            {
+                Context.DummyLabel = new Label();
+                Context.DummyLabel.CreateControl();
+                ready.Set();
+                while (!_stopped)
+                {
+                    System.Windows.Forms.Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+            });
+            _ui.IsBackground = true;
+            _ui.Start();
             ready.WaitOne();
         }
 
+        private readonly Thread _ui;
+        private volatile bool _stopped;
+
         public void Dispose()
         {
+            // Mono's X11 driver lets one thread's message loop take the events that another thread's
+            // control waits for (and ExitThread doesn't reach this loop), so it ends before other tests.
+            _stopped = true;
+            _ui.Join(10000);
             Server.Stop();
             Directory.Delete(_dir, true);
             if (_savedConfig != null) RegistrySaver.GetTorsaRioKey(true).SetValue("data", _savedConfig);
