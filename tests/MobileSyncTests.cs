@@ -69,11 +69,12 @@ namespace Tests
                     }
                     Assert.True(Field<bool>(form, "_isSyncing"));
                 };
-                var shown = RunUi(start, _ => !Field<bool>(form, "_isSyncing"), onForm ?? (f => { }));
+                Func<List<string>> run = () => RunUi(start, _ => !Field<bool>(form, "_isSyncing"), onForm ?? (f => { }));
+                var shown = run();
                 if (beforeSecondSync != null)
                 {
                     beforeSecondSync();
-                    shown.AddRange(RunUi(start, _ => !Field<bool>(form, "_isSyncing"), onForm ?? (f => { })));
+                    shown.AddRange(run());
                 }
                 form.Close();
                 return shown;
