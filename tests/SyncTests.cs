@@ -318,6 +318,20 @@ namespace Tests
         }
 
         [Fact]
+        public void SyncCommittedAsItGoesMakesNoOutlookCopyOfANewTask()
+        {
+            AddOutlookTask("Plan", "Work");
+            Run(new SyncBatchAction());
+            AddOutlookTask("Call", "Work");
+
+            new Syncer(Context.Session.GoogleApi, Context.Session.OutlookApi, Config.CreateSyncConfig(), new TransactionHandler(false, 1))
+                .Sync(Context.Session.GoogleApi.GetAllLists(), Context.Session.OutlookApi.GetOutlookTasks());
+
+            Assert.Equal(new[] { "Call", "Plan" }, GoogleNames("Work"));
+            Assert.Equal(new[] { "Call", "Plan" }, OutlookTasks().Select(t => t.Subject).OrderBy(n => n));
+        }
+
+        [Fact]
         public void TestRunCommitsOnlyOnCommit()
         {
             AddOutlookTask("Plan", "Work");
@@ -420,6 +434,8 @@ namespace Tests
             doc.Save(store);
             OutlookFolderList folders = Context.Session.OutlookApi.GetFolders();
             Assert.Equal(new[] { "Tasks", "Projects" }, folders.Select(f => f.Name));
+            OutlookFolderList chosen = OutlookFolderList.NewList(Context.Session.OutlookApi.GetFolders(), new OutlookFolderList(), true);
+            Assert.Equal(new[] { true, true }, chosen.Select(f => f.Selected));
             Config.FolderToSync = folders[0];
             AddOutlookTask("Plan", "Work");
             Run(new SyncBatchAction());

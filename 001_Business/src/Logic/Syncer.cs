@@ -228,9 +228,10 @@ namespace Business.Logic
 				foreach (Task gTask in gList.child_entity)
 				{
 					// A Google task counts as missing from Outlook only when it is not a mail
-					// task, has a permanent id and its id is not among the Google ids stored in
-					// Outlook.
-					if(!syncHist.IsItemWithIdAsMail(gTask.GoogleId) && !gTask.HasTempGoogleId && !outlookGoogleIds.Contains(gTask.id))
+					// task, has a permanent id and its id is neither among the Google ids stored in
+					// Outlook at the start nor on a task of the Outlook tree, where a new Outlook
+					// task gets the id Google gave it at the first commit.
+					if(!syncHist.IsItemWithIdAsMail(gTask.GoogleId) && !gTask.HasTempGoogleId && !outlookGoogleIds.Contains(gTask.id) && outlookRoot.FindTask(gTask.id) == null)
 					{
 						// The id is in the sync history, so the task was synced before and has
 						// since gone from Outlook. It is deleted at Google.
@@ -874,9 +875,9 @@ namespace Business.Logic
 					if (oTask.DataEquals(gTask, true, true))
 					{
 						foundIt = true;
-						// Each Outlook entry id is used at most once, so a second matching Google
-						// task is only traced.
-						if (!googleIdsUsed.Contains(oTask.OutlookId.EntryId))
+						// Each Google id is given to one Outlook task at most, and each Outlook task
+						// takes the first free one, so a Google task whose id is taken is only traced.
+						if (!googleIdsUsed.Contains(gTask.id))
 						{
 							oTask.id = gTask.id;
 							if (oTask.ParentList != null && gTask.ParentList != null)
@@ -886,7 +887,8 @@ namespace Business.Logic
 							}
 							_outlook.UpdateTask(oTask, null);
 							Trace.WriteLine(string.Format("Updating GoogleId on task with title [{0}]: {1}", oTask.name, oTask.id));
-							googleIdsUsed.Add(oTask.OutlookId.EntryId);
+							googleIdsUsed.Add(gTask.id);
+							break;
 						}
 						else
 						{

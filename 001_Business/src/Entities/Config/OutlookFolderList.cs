@@ -21,8 +21,10 @@ namespace Business.Entities.Config
             OutlookFolderList list = new OutlookFolderList();
             foreach (OutlookFolder of in outlookFolders)
             {
-                // These setters run before the folder is added to the new list, so the
-                // single-selection rule in SelectedItemChanged does not act here.
+                // The folder leaves the source list's parentage and these setters run before it is
+                // added to the new list, so the single-selection rule in SelectedItemChanged does
+                // not act here.
+                ((Csla.Core.IEditableBusinessObject)of).SetParent(null);
                 of.Selected = defaultSelection;
                 foreach (OutlookFolder cf in configFolders)
                 {
