@@ -36,6 +36,16 @@ public class BusinessCoreTests
         h.QueueAction(() => { throw new InvalidOperationException("boom"); }, Act(SyncType.CreateTask));
         Assert.Throws<InvalidOperationException>(() => h.CommitCurrent(() => log.Add("not run")));
         Assert.DoesNotContain("not run", log);
+
+        // The parallel executer runs again after a failed run, and fails no more.
+        SyncAction boom = Act(SyncType.CreateTask), a3 = Act(SyncType.UpdateTask), a4 = Act(SyncType.UpdateTask);
+        h.QueueAction(() => { throw new InvalidOperationException("boom"); }, boom);
+        h.QueueAction(() => log.Add("a3"), a3);
+        h.QueueAction(() => log.Add("a4"), a4);
+        var p = new ParallellActionExecuter(1);
+        Assert.Throws<InvalidOperationException>(() => p.Execute(new List<SyncAction> { boom }));
+        p.Execute(new List<SyncAction> { a3, a4 });
+        Assert.Equal(new[] { "a3", "a4" }, log.Skip(2));
     }
 
     [Fact]
@@ -102,6 +112,15 @@ public class BusinessCoreTests
         moves.Clear();
         new TaskSorter().Sort(source, ListOf("a", "b", "x", "d"), (t, prior) => moves.Add(t.id));
         Assert.Empty(moves);
+
+        // A long list in reverse order is sorted in moments; a repeated item is no error.
+        string[] ids = Enumerable.Range(0, 30).Select(i => "t" + i).ToArray();
+        dest = ListOf(Enumerable.Reverse(ids).ToArray());
+        var sort = new System.Threading.Thread(() => new TaskSorter().Sort(ListOf(ids), dest, (t, prior) => { })) { IsBackground = true };
+        sort.Start();
+        Assert.True(sort.Join(20000));
+        Assert.Equal(ids, dest.Tasks.Select(t => t.id));
+        Assert.Equal(new[] { "b", "a" }, new Business.Logic.Algorithmic.LongestCommonSubsequence().GetLCS(new List<string> { "a", "b", "a" }, new List<string> { "b", "a" }));
     }
 
     [Fact]

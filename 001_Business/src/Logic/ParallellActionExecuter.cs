@@ -37,6 +37,8 @@ namespace Business.Logic
         public void Execute(List<SyncAction> actions)
         {
             Trace.WriteLine("Starting paralell execution of "+actions.Count+ " actions. MaxThreads: "+_maxThreads);
+            // An error of an earlier run must neither stop this one nor be thrown by it.
+            _error = null;
 
             // This queue is filled but never read; the loop below walks the list directly.
             _queue = new Queue<SyncAction>(actions.Count);

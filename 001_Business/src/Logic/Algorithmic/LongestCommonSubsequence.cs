@@ -7,6 +7,7 @@ namespace Business.Logic.Algorithmic
     public class LongestCommonSubsequence
     {
         private int[,] _c;
+        private SortedSet<string>[,] _found;
 
         public LongestCommonSubsequence()
         { }
@@ -19,7 +20,9 @@ namespace Business.Logic.Algorithmic
         {
             _c = new int[s1.Length + 1, s2.Length + 1];      //the table of subresults
             this.LCS(s1, s2);                                //fill results table
-            // Backtracking collects every LCS, which can grow exponentially with input length.
+            _found = new SortedSet<string>[s1.Length + 1, s2.Length + 1];
+            // Backtracking collects every LCS, which can grow exponentially with input length; the
+            // set of each cell is kept, so no cell is worked out twice.
             SortedSet<string> all = Backtrack(s1, s2,
                 s1.Length, s2.Length);     //find all
 
@@ -36,7 +39,7 @@ namespace Business.Logic.Algorithmic
             var map = new Dictionary<T, char>();
             short counter = 65;
             var s1 = ObjToString(list1, map,  true, ref counter);
-            // Items that repeat within list1 make map.Add throw, since allAreNew skips the lookup.
+            // An item that repeats, within list1 too, keeps the char it got first.
             var s2 = ObjToString(list2, map,  false, ref counter);
             var revMap = FlipDictionary(map);
             var lcsString = GetLCS(s1, s2);
@@ -51,7 +54,7 @@ namespace Business.Logic.Algorithmic
             foreach (var t in list)
             {
                 char c = ' ';
-                if (!allAreNew && map.ContainsKey(t))
+                if (map.ContainsKey(t))
                 {
                     c = map[t];
                 }
@@ -119,13 +122,15 @@ namespace Business.Logic.Algorithmic
         {
             if (i == 0 || j == 0)
                 return new SortedSet<string> { "" };
+            if (_found[i, j] != null)
+                return _found[i, j];
             if (s1[i - 1] == s2[j - 1])
             {
                 var c = new SortedSet<string>();
                 var lcst = Backtrack(s1, s2, i - 1, j - 1);
                 foreach (string str in lcst)
                     c.Add(str + s1[i - 1]);
-                return c;
+                return _found[i, j] = c;
             }
             else
             {
@@ -143,7 +148,7 @@ namespace Business.Logic.Algorithmic
                     foreach (string s in lcst)
                         c.Add(s);
                 }
-                return c;
+                return _found[i, j] = c;
             }
         }
     }

@@ -27,5 +27,21 @@ namespace Business.Logic.Algorithmic
             // Add new key
             Add(value, 0);
         }
+
+        /// <summary>
+        /// The smallest item; the set must not be empty.
+        /// </summary>
+        public T Min
+        {
+            get { return Keys[0]; }
+        }
+
+        /// <summary>
+        /// Walks the items in sorted order, not the key/value pairs of the underlying list.
+        /// </summary>
+        public new IEnumerator<T> GetEnumerator()
+        {
+            return Keys.GetEnumerator();
+        }
     }
 }
