@@ -26,14 +26,13 @@ namespace Business.Entities
         }
 
         /// <summary>
-        /// Falls back to the reference hash when both parts are null, so two such empty ids that
-        /// Equals calls equal can still hash differently.
+        /// Ids with both parts null, which Equals calls equal, all hash to 0.
         /// </summary>
         public override int GetHashCode()
         {
             if (StoreId == null && EntryId == null)
             {
-                return base.GetHashCode();
+                return 0;
             }
             if (StoreId == null)
             {

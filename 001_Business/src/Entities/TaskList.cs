@@ -185,8 +185,8 @@ namespace Business.Entities
 
         public int GetMaxIndex()
         {
-            // Returns Count minus 2, so an empty list gives -2 and a single task gives -1.
-            return child_entity.Count - 2;
+            // The index of the last task, so an empty list gives -1 and a single task gives 0.
+            return child_entity.Count - 1;
         }
 
         public Task GetTask(string id)
