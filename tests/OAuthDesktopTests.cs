@@ -72,6 +72,20 @@ namespace Tests
             Assert.NotNull(login.State.RefreshToken);
         }
 
+        /// <summary>
+        /// A request address built from the token endpoint's Uri keeps its server, so the code
+        /// exchange reaches it.
+        /// </summary>
+        [Fact]
+        public void AdvancedUriFromUriReachesTheServer()
+        {
+            var uri = new AdvancedUri(Google.Apis.Authentication.OAuth2.GoogleAuthenticationServer.Description.TokenEndpoint);
+            uri.SetQueryParam("code", "wrong");
+            uri.SetQueryParam("grant_type", "authorization_code");
+            Exception e = Record.Exception(() => new WebHelper(Business.Context.JsonApi).JsonHttpPost<OAuth_November.Entities.AuthResponse>(uri.BaseUri, uri.GetPostString()));
+            Assert.Contains("invalid_grant", e.Message);
+        }
+
         [Fact]
         public void SavedTokenRefreshesUnknownIsRefusedLogOffClears()
         {

@@ -38,9 +38,8 @@ namespace EvvoMex.Web
         /// <param name="baseUri">base URI</param>
         public AdvancedUri(Uri baseUri)
         {
-            // Only the path is kept, so the scheme, host and any existing query of the given Uri
-            // are dropped.
-            _baseUri = baseUri.AbsolutePath;
+            // Scheme, host, port and path are kept; any existing query of the given Uri is dropped.
+            _baseUri = baseUri.GetLeftPart(UriPartial.Path);
             _queryParams = new Dictionary<string, string>();
         }
 
