@@ -215,7 +215,7 @@ namespace Business.Logic
 
                     // A SetSID hop can lead to another one, so one extra request is made without
                     // cookies.
-                    if (phase3url.Contains("SetSID"))
+                    if (phase3url != null && phase3url.Contains("SetSID"))
                     {
                         CHECK(291);
                         phase3url = LoginPhase3(phase3url, false);
@@ -236,7 +236,7 @@ namespace Business.Logic
 
                 CHECK(212);
 
-                if (phase3url.Contains("AccountRecoveryOptionsPrompt"))
+                if (phase3url != null && phase3url.Contains("AccountRecoveryOptionsPrompt"))
                 {
                     CHECK(292);
 
@@ -374,7 +374,7 @@ namespace Business.Logic
         /// </summary>
         private string ProxyTranslate(string url)
         {
-            if (GoogleApi.MailGoogleComHost.Equals("mail.google.com"))
+            if (url == null || GoogleApi.MailGoogleComHost.Equals("mail.google.com"))
             {
                 return url;
             }
@@ -589,7 +589,7 @@ namespace Business.Logic
             const string start = "url=&#39;";
             const string end = "\"></head>";
 
-            int ix1 = html.IndexOf(start) + start.Length;
+            int ix1 = html.IndexOf(start);
             int ix2 = html.IndexOf(end, ix1 + 1);
 
             CHECK(501);
@@ -603,6 +603,7 @@ namespace Business.Logic
                 throw new TorsaRioException("ix2 zero in ParseUrlFromPhase2");
             }
 
+            ix1 += start.Length;
             string url = html.Substring(ix1, ix2 - ix1);
             CHECK(502);
 
