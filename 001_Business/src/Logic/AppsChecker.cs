@@ -22,8 +22,8 @@ namespace Business.Logic
             {
                 // OpenSubKey returns null when the key is absent, and the resulting exception is
                 // caught below as "no warning".
-                var key = Registry.CurrentUser.OpenSubKey(GoogleAppsRegistryKey);
-                return key.ValueCount > 0 ;
+                using (var key = Registry.CurrentUser.OpenSubKey(GoogleAppsRegistryKey))
+                    return key.ValueCount > 0 ;
             }
             catch (Exception)
             {

@@ -151,8 +151,8 @@ namespace Business.Logic
 
             var lists = GetListOfLists(5);
 
-            // Adds one minor step per list, including lists the filter below skips, which advance
-            // no step.
+            // Adds one minor step per list; each list advances it, whether the filter below
+            // fetches it or skips it.
             ProgressIndicator.AddToStepCount(lists.Items.Count);
 
             int listCount = 0;
@@ -167,9 +167,9 @@ namespace Business.Logic
                     var tasks = GetApiTaskList(list.Id, 5);
                     TaskList tl = ApiTasksToTaskList(list, tasks);
                     result.lists.Add(tl);
-                    ProgressIndicator.NextMinorStep();
                     trace.Lap(string.Format("List #{0} [{1}] fetched with [{2}] tasks", listCount, list.Title, tl.child_entity.Count));
                 }
+                ProgressIndicator.NextMinorStep();
             }
 
             trace.Lap("Fetch done");
@@ -252,9 +252,9 @@ namespace Business.Logic
             aTask.Updated = null;
             _service.Tasks.Delete(sourceList.id, task.id).Fetch();
             Google.Apis.Tasks.v1.Data.Task created = _service.Tasks.Insert(aTask, destList.id).Fetch();
+            ProcessError(created.Error);
             // The local task takes the id of the copy, since the insert creates a new id.
             task.id = created.Id;
-            ProcessError(created.Error);
             
         }
 

@@ -35,8 +35,7 @@ namespace Business.Logic
             
             AuthorizationState state = new AuthorizationState(scopes);
             state.AccessToken = resp.access_token;
-            // The issue time is set to today's date at midnight, not to the current time.
-            state.AccessTokenIssueDateUtc = DateTime.Today;
+            state.AccessTokenIssueDateUtc = DateTime.UtcNow;
             state.RefreshToken = resp.refresh_token;
 
             return state;            
