@@ -56,7 +56,8 @@ namespace FormsTest
 		/// </summary>
 		public static void InitSession(IJsonApi jsonApi, OutlookApi2010 outlookApi)
 		{
-			SetupExceptionHandlers();
+			if (!_isInitialized)
+				SetupExceptionHandlers();
 			SetupHttpLimitations();
 
 			Init(outlookApi);
@@ -82,7 +83,7 @@ namespace FormsTest
 				{
 					// ExceptionObject need not derive from Exception, so it is wrapped before it
 					// is shown.
-					ErrorForm.Show(new TorsaRioException("An unhandled exception occured in TorsaRio: " + e));
+					ErrorForm.Show(new TorsaRioException("An unhandled exception occured in TorsaRio: " + e.ExceptionObject));
 				}
 
 			}
@@ -177,6 +178,7 @@ namespace FormsTest
 			DummyLabel = new Label();
 			// Forces the label's window handle to be created now, on the calling thread.
 			DummyLabel.CreateControl();
+			_isInitialized = true;
 		}
 
 
@@ -209,8 +211,10 @@ namespace FormsTest
 				var tvh = new TrialVersionHelper(Config);
 				tvh.SaveInstalledDate();
 
-				var form = new WelcomeForm();
-				form.ShowDialog();
+				using (var form = new WelcomeForm())
+				{
+					form.ShowDialog();
+				}
 			}
 		}
 		private static void LoadConfig()
