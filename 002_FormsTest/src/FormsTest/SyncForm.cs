@@ -746,8 +746,7 @@ namespace FormsTest
 
             if (state != null)
             {
-                int screenWidth = System.Windows.Forms.SystemInformation.VirtualScreen.Width;
-                int screenHeight = System.Windows.Forms.SystemInformation.VirtualScreen.Height;
+                Rectangle screen = System.Windows.Forms.SystemInformation.VirtualScreen;
 
                 Location = state.WindowLocation;
                 _detailsSize = state.WindowSize;
@@ -764,28 +763,28 @@ namespace FormsTest
                     _detailsSize.Width = 200;
                 }
 
-                // Pulls the window back onto the virtual screen. For example, with a screen width
-                // of 1920, a width of 702 and X at 1500, Left becomes 1218. The negative checks
-                // run after this, so the left and top edges win when the window is larger than the
-                // screen.
-                if (Location.X + _detailsSize.Width > screenWidth)
+                // Pulls the window back onto the virtual screen, whose origin is left of or above
+                // zero when a monitor stands there. For example, with the screen's right edge at
+                // 1920, a width of 702 and X at 1500, Left becomes 1218. The left and top checks
+                // run after this, so those edges win when the window is larger than the screen.
+                if (Location.X + _detailsSize.Width > screen.Right)
                 {
-                    this.Left = screenWidth - _detailsSize.Width;
+                    this.Left = screen.Right - _detailsSize.Width;
                 }
 
-                if (Location.Y + _detailsSize.Height > screenHeight)
+                if (Location.Y + _detailsSize.Height > screen.Bottom)
                 {
-                    this.Top = screenHeight - _detailsSize.Height;
+                    this.Top = screen.Bottom - _detailsSize.Height;
                 }
 
-                if (Location.X < 0)
+                if (Location.X < screen.Left)
                 {
-                    this.Left = 0;
+                    this.Left = screen.Left;
                 }
 
-                if (Location.Y < 0)
+                if (Location.Y < screen.Top)
                 {
-                    this.Top = 0;
+                    this.Top = screen.Top;
                 }
 
                 DetailsButton.IsExpanded = state.IsInDetailsView;
@@ -814,9 +813,9 @@ namespace FormsTest
         {
             if (!CommonDialogs.CheckCredentialsSet())
             {
-                // Missing credentials end the form here. Dispose runs SyncForm_Disposed, which
-                // unhooks the session events and clears the singleton.
-                Dispose();
+                // Missing credentials end the form here. Closing saves the window settings, clears
+                // the showing flag and disposes the form, as a close by the user does.
+                Close();
                 return;
             }
 
@@ -896,10 +895,11 @@ namespace FormsTest
 
         private void ProcessVersionCheckResult()
         {
-            _isVersionCheckResultProcessed = true;
             System.Diagnostics.Trace.WriteLine("ProcessVersionCheckResult");
-            if (_versionCheckResult != null)
+            // Each session completion comes here, but the result is shown only once.
+            if (_versionCheckResult != null && !_isVersionCheckResultProcessed)
             {
+                _isVersionCheckResultProcessed = true;
                 CommonDialogs.ProcessMinimumVersionCheck(_versionCheckResult);
             }
         }
@@ -1050,7 +1050,11 @@ namespace FormsTest
         {
             LoadWindowSettings();
 
+            // The saved location is where the window stood in the saved view, so the shift
+            // ShowDetails makes when toggling is undone here.
+            Point location = Location;
             ShowDetails(DetailsButton.IsExpanded);
+            Location = location;
             BindUI();
             Context.Session.SetProgressIndicator(this);
             PerformBatchAction(_actionToRun);
