@@ -490,6 +490,9 @@ namespace FormsTest
             if (_dialogGateway == null)
                 _dialogGateway = new DialogGateway();
             _dialogGateway.ShowDialog(this);
+            // A report still being sent shows its result on this form when it completes.
+            if (!errorReportWorker.IsBusy)
+                Dispose();
         }
 
 

@@ -155,13 +155,15 @@ namespace FormsTest.Forms
         {
             try
             {
-                EnterAuthCodeForm form=new EnterAuthCodeForm(_login);
-                DialogResult result=form.ShowDialog();
-                if (result==DialogResult.OK)
+                using (EnterAuthCodeForm form=new EnterAuthCodeForm(_login))
                 {
-                    SaveState();
-                    DialogResult=DialogResult.OK;
-                    Close();
+                    DialogResult result=form.ShowDialog();
+                    if (result==DialogResult.OK)
+                    {
+                        SaveState();
+                        DialogResult=DialogResult.OK;
+                        Close();
+                    }
                 }
             }
             catch (HttpQueryException ex)

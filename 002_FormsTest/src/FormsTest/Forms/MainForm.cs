@@ -1414,6 +1414,7 @@ namespace FormsTest.Forms
             Context.IsMainFormShowing = false;
             Context.Session.SessionComplete -= new MethodInvoker(Session_SessionComplete);
             Context.Session.SessionStarting -= new MethodInvoker(Session_SessionStarting);
+            Context.Session.ErrorOccured -= new FormsTest.Entities.Session.TorsaRioErrorHandler(Session_ErrorOccured);
         }
 
         ~MainForm()
@@ -1908,9 +1909,11 @@ namespace FormsTest.Forms
                 return null;
             }
 
-            var listSelectForm = new ListChoserForm(Context.Session.GoogleApi);
-            var result = listSelectForm.ShowDialog();
-            return result == DialogResult.OK ? listSelectForm.SelectedList : null;
+            using (var listSelectForm = new ListChoserForm(Context.Session.GoogleApi))
+            {
+                var result = listSelectForm.ShowDialog();
+                return result == DialogResult.OK ? listSelectForm.SelectedList : null;
+            }
         }
 
         private void FolderTodoSelectButton_Click(object sender, EventArgs e)

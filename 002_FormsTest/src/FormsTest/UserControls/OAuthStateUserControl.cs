@@ -104,9 +104,11 @@ namespace FormsTest.UserControls
 
         private void Login()
         {
-            GoogleOAuthForm form = new GoogleOAuthForm(LoginLogic);
-
-            DialogResult dr = form.ShowDialog(this);
+            DialogResult dr;
+            using (GoogleOAuthForm form = new GoogleOAuthForm(LoginLogic))
+            {
+                dr = form.ShowDialog(this);
+            }
 
             // Cancelling the dialog leaves the displayed state as it was.
             if (dr == DialogResult.OK)
