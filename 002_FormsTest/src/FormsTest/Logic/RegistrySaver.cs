@@ -60,6 +60,10 @@ namespace FormsTest.Logic
                 Trace.WriteLine("Error loading key '" + keyName + "'");
                 return null;
             }
+            finally
+            {
+                rootKey.Close();
+            }
         }
 
         public static T DecryptAndDeserialize<T>(string base64Data)
@@ -94,8 +98,10 @@ namespace FormsTest.Logic
             string _xml     = wr.ToString();
             string encrypted  = EncryptBase64(_xml, EncKey);
 
-            RegistryKey rootKey = GetTorsaRioKey(true);
-            rootKey.SetValue(_keyName, encrypted);
+            using (RegistryKey rootKey = GetTorsaRioKey(true))
+            {
+                rootKey.SetValue(_keyName, encrypted);
+            }
         }
 
         #region Encryption
@@ -133,26 +139,25 @@ namespace FormsTest.Logic
             byte[] key_ = Encoding.UTF8.GetBytes(key);
             byte[] IV_  = Encoding.UTF8.GetBytes(IV);
             byte[] bin  = Convert.FromBase64String(data);
-
-
-            ICryptoTransform decryptor = rijndael.CreateDecryptor(key_, IV_);
-
-            MemoryStream stream = new MemoryStream(data.Length * 5);
-            
-            stream.Write(bin, 0, bin.Length);
-            stream.Seek(0, SeekOrigin.Begin);
             // Ciphertext is shorter than its Base64 text and plaintext no longer than ciphertext.
             // Example: 44 Base64 characters decode to 32 bytes, and the buffer is 220 bytes.
             byte[] buf = new byte[data.Length*5];
 
-            
-            CryptoStream cryptoStream = new CryptoStream(stream, decryptor, CryptoStreamMode.Read);
+            int bytesRead;
+            // Disposed also when Read throws, as it does for a value encrypted with another key
+            // or corrupted.
+            using (ICryptoTransform decryptor = rijndael.CreateDecryptor(key_, IV_))
+            using (MemoryStream stream = new MemoryStream(data.Length * 5))
+            {
+                stream.Write(bin, 0, bin.Length);
+                stream.Seek(0, SeekOrigin.Begin);
 
-            // read data
-            int bytesRead = cryptoStream.Read(buf, 0, buf.Length);
-            cryptoStream.Close();
-
-            stream.Dispose();
+                using (CryptoStream cryptoStream = new CryptoStream(stream, decryptor, CryptoStreamMode.Read))
+                {
+                    // read data
+                    bytesRead = cryptoStream.Read(buf, 0, buf.Length);
+                }
+            }
 
             string ret = Encoding.UTF8.GetString(buf, 0, bytesRead);
             return ret;

@@ -16,12 +16,13 @@ namespace FormsTest.Logic
             object oNetFrameworkSP1bVersion = null;
 
             //Open NET Framework Registry Key
-            RegistryKey oRegistryKey = Registry.LocalMachine.OpenSubKey(NET35_SP1KEY);
-            
-            //Check that it can open the SP Key
-            if (oRegistryKey != null)
+            using (RegistryKey oRegistryKey = Registry.LocalMachine.OpenSubKey(NET35_SP1KEY))
             {
-                oNetFrameworkSP1bVersion = oRegistryKey.GetValue("SP");
+                //Check that it can open the SP Key
+                if (oRegistryKey != null)
+                {
+                    oNetFrameworkSP1bVersion = oRegistryKey.GetValue("SP");
+                }
             }
             
             //Returns if SP1 is installed.
