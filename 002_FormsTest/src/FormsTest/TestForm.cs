@@ -156,9 +156,11 @@ namespace FormsTest
                 else
                 {
                     string fileName = @"D:\coding\source\dotnet\WinMo\TorsaRio\Json\index.json";
-                    FileStream fileStream = File.Open(fileName, FileMode.Open, FileAccess.Read);
-                    var sr = new StreamReader(fileStream);
-                    asdf = sr.ReadToEnd();
+                    using (FileStream fileStream = File.Open(fileName, FileMode.Open, FileAccess.Read))
+                    {
+                        var sr = new StreamReader(fileStream);
+                        asdf = sr.ReadToEnd();
+                    }
                 }
                 var jsonSettings = new JsonSerializerSettings();
                 // Unknown JSON members are ignored instead of raising an error. The result is
@@ -217,14 +219,14 @@ namespace FormsTest
         }
 
         /// <summary>
-        /// The url argument is not used. Both web service buttons reach whatever endpoint
-        /// LicenseChecker.GetClient returns.
+        /// The client LicenseChecker.GetClient sets up is pointed at the given url.
         /// </summary>
         private void CallWs(string url)
         {
             try
             {
                 LicenseService.LicenseService service = LicenseChecker.GetClient();
+                service.Url = url;
                 ErrorPackage package = new ErrorPackage();
                 package.ContactMe = true;
                 package.Email = "tester@mail.example";
@@ -321,11 +323,11 @@ namespace FormsTest
                 SyncErrorPackage package = ObjectStreamer.StringToObject<SyncErrorPackage>(text, true);
                 GoogleLogin login = new GoogleLogin();
                 // Signs in with hard-coded placeholder credentials, not the text boxes. Failures
-                // throw into the empty catch and are not reported.
+                // are shown in the output box.
                 login.Login("USERNAME_PLACEHOLDER", "PASSWORD_PLACEHOLDER");
                 Business.Logic.GoogleApi api = new Business.Logic.GoogleApi(new JsonApi(), login.Cookies, null);
                 TasksRoot root = api.GetAllLists();
-                // Throws when the account has no lists, and the empty catch below hides it.
+                // Throws when the account has no lists.
                 TaskList list = root.lists[0];
                 foreach ( GoogleAction googleAction in  package.GoogleRequest.action_list)
                 {
@@ -337,9 +339,9 @@ namespace FormsTest
                 }
                 api.CommitTransaction(package.GoogleRequest);
             }
-            catch(Exception)
+            catch(Exception ex)
             {
-                
+                OutputTextBox.Text = ex.Message;
             }
 
         }

@@ -216,15 +216,17 @@ namespace FormsTest.ViewModels
             // If that didn't work or returned no folders, we simply add the Tasks folder.
             if (_listLoadErrorMessage != null || folders.Count == 0)
             {
-                // The default Tasks folder is used as a fallback. If the fallback also fails, that
-                // failure is ignored, so the returned list can be empty.
+                // The default Tasks folder is used as a fallback. If the fallback also fails, the
+                // returned list can be empty; its error is kept when the lookup recorded none.
                 try
                 {
                     var defaultTask = Context.Session.OutlookApi.GetDefaultTaskFolder();
                     folders.Add(defaultTask);
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    if (_listLoadErrorMessage == null)
+                        _listLoadErrorMessage = e.Message;
                 }
             }
 
