@@ -177,9 +177,9 @@ namespace TorsaRio
         }
         /// <summary>
         /// Rebuilds one list's listbox for its current page. Any old entry under the same name is
-        /// replaced, and the paging buttons tagged with this list are dropped first so their
-        /// handlers do not pile up. Example: with 20 tasks per page and page 1, tasks 20..39 are
-        /// shown, with a "Previous" button above and a "Next" button only if more than 40 tasks
+        /// disposed and replaced, and the paging buttons tagged with this list are dropped first so
+        /// their handlers do not pile up. Example: with 20 tasks per page and page 1, tasks 20..39
+        /// are shown, with a "Previous" button above and a "Next" button only if more than 40 tasks
         /// exist.
         /// </summary>
         void InitListControl(TaskList taskList)
@@ -189,6 +189,7 @@ namespace TorsaRio
             // NameSafe.
             if (_listControls.ContainsKey(taskList.name))
             {
+                _listControls[taskList.name].Dispose();
                 _listControls.Remove(taskList.name);
             }
             lc.ClearControls();
@@ -975,6 +976,7 @@ namespace TorsaRio
             {
                 SetRightOrLeftHanded();
             }
+            sf.Dispose();
             SetFontSize();
             SetBackgroundSyncer();
             EnableMenuItems();

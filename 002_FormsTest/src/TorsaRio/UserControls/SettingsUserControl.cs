@@ -43,6 +43,7 @@ namespace TorsaRio.UserControls
             // The settings form's buttons stay disabled while the modal sign-in dialog is open.
             _settingsForm.EnableButtons(false);
             af.ShowDialog();
+            af.Dispose();
             // The config may have changed while the dialog was open, so the controls are rebound
             // and refreshed from it.
             BindUI();
@@ -143,17 +144,19 @@ namespace TorsaRio.UserControls
             DialogResult result = MessageBox.Show("Are you sure you wish to delete all tasks on this device?", "Confirm", MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
             if (result == DialogResult.OK)
             {
-                WipeTasks();
-                MessageBox.Show("All tasks deleted successfully", "Wipe complete");
+                if (WipeTasks())
+                {
+                    MessageBox.Show("All tasks deleted successfully", "Wipe complete");
+                }
             }
         }
 
         /// <summary>
         /// Deletes every task the Outlook API returns, list by list, then clears the sync history.
         /// Any exception stops the loop and is shown to the user, leaving the tasks already deleted
-        /// gone.
+        /// gone; false is returned then.
         /// </summary>
-        private void WipeTasks()
+        private bool WipeTasks()
         {
             try
             {
@@ -170,10 +173,12 @@ namespace TorsaRio.UserControls
                 // it unchanged.
                 TasksWiped = true;
                 SyncHistory.Wipe();
+                return true;
             }
             catch (Exception oex)
             {
                 MessageBox.Show("Error:" + oex.Message, "Error");
+                return false;
             }
         }
 
