@@ -192,6 +192,16 @@ namespace Tests
             // Google's package: the page that came instead of the task index.
             Assert.Single(ObjectStreamer.StringToObject<LoginErrorPackage>(call.Elements().Last().Value).HttpLogs);
 
+            // Sync and Exit: the form stays until the failure is shown, then closes.
+            using (var form = new TaskForm())
+            {
+                bool shownOnForm = false;
+                RunUi(() => { form.Show(); Field<MenuItem>(form, "SyncAndExitMenuItem").PerformClick(); }, _ => form.IsDisposed,
+                    f => { if (f is ErrorForm) { shownOnForm = !form.IsDisposed; f.Close(); } });
+                Assert.True(shownOnForm);
+                Assert.True(form.IsDisposed);
+            }
+
             // A sync that can't reach Google, after one that worked: the report tells of this failure.
             Assert.Empty(SignIn("secret"));
             sent = false;

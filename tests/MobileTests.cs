@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Business.Entities;
 using TorsaRio;
@@ -10,6 +12,7 @@ using TorsaRio.Entities;
 using TorsaRio.UserControls;
 using Xunit;
 using Task = Business.Entities.Task;
+using Timer = System.Windows.Forms.Timer;
 
 namespace Tests
 {
@@ -142,6 +145,57 @@ namespace Tests
                 ((CheckTaskControl)Call(form, "GetControlByTask", InForm(form, "B"))).Checked = true;
                 Assert.True(Stored("B").completed);
                 Assert.Equal(4, new MobileOutlookApi().GetOutlookTasks().GetListByName("Home").Tasks.Count);
+            }
+        }
+
+        [Fact]
+        public void NewTaskOnAPageWithANextPanelIsShownOnTheLastPage()
+        {
+            MobileContext.Config.MaxTasksPerPage = 2;
+            using (var form = Open())
+            {
+                Edit(form, null, "D");
+                Assert.Equal(new[] { "C", "D" }, Field<SmoothListbox>(form, "_currentListControl").Items.OfType<CheckTaskControl>().OrderBy(c => c.Top).Select(c => c.Task.name));
+                Assert.Equal("D", form.SelectedTask.name);
+            }
+        }
+
+        [Fact]
+        public void StampsOfADeviceWithAnotherCalendarReadBack()
+        {
+            Seed(Item(1, "A", "Home", 1));
+            var culture = Thread.CurrentThread.CurrentCulture;
+            // Thai dates count years from 543 BC.
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                new MobileOutlookApi().Touch(Stored("A"));
+                Assert.InRange(Stored("A").LastModified, DateTime.Now.AddMinutes(-1), DateTime.Now);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void TraceFromAWorkerThreadIsWrittenOnTheTextBoxThread()
+        {
+            using (var form = new Form())
+            {
+                var box = new TextBox { Multiline = true };
+                form.Controls.Add(box);
+                form.Show();
+                int writer = 0;
+                box.TextChanged += delegate { writer = Thread.CurrentThread.ManagedThreadId; };
+                var worker = new Thread(() => new TextBoxTraceListener(box).WriteLine("Google Fetch failed"));
+                worker.Start();
+                while (worker.IsAlive)
+                {
+                    Application.DoEvents();
+                }
+                Assert.Equal(Thread.CurrentThread.ManagedThreadId, writer);
+                Assert.Equal("Google Fetch failed" + Environment.NewLine, box.Text);
             }
         }
 

@@ -39,6 +39,7 @@ namespace TorsaRio
         NoListsControl _noListsControl;
         MoveUserControl _moveControl;
         bool _isClosing;
+        bool _closeAfterSync;
         List<Button> _pagingButtons;
 
         public Task SelectedTask { get { return _selectedTask; } }
@@ -651,6 +652,10 @@ namespace TorsaRio
             // state and the menu items come back.
             _isSyncing = false;
             EnableAll(true);
+            if (_closeAfterSync)
+            {
+                Close();
+            }
         }
         void Edit(Task task)
         {
@@ -943,9 +948,18 @@ namespace TorsaRio
             {
                 listName = GetCurrentListName(); 
                 TaskList tl = _root.GetListByName(listName);
+                bool hasNextPage = (_listPages[tl.NameSafe] + 1) * MobileContext.Config.MaxTasksPerPage < tl.child_entity.Count;
                 tl.AddTask(args.Task);
                 args.Task.Ordinal = tl.GetMaxOrdinal() + 100;
-                CheckTaskControl tc = InsertListControl(_currentListControl, args.Task);
+                if (hasNextPage)
+                {
+                    // The new task sorts last, so the last page is shown with it rather than laying
+                    // its row over this page's Next panel.
+                    _listPages[tl.NameSafe] = (tl.child_entity.Count - 1) / MobileContext.Config.MaxTasksPerPage;
+                    InitListControl(tl);
+                    SetTasksFromActiveList();
+                }
+                CheckTaskControl tc = GetControlByTask(args.Task) ?? InsertListControl(_currentListControl, args.Task);
                 tc.IsSelected = true;
                 SelectedTaskChanged(tc);
                 _outlook.InsertTask(args.Task, listName);
@@ -1077,13 +1091,17 @@ namespace TorsaRio
         }
 
         /// <summary>
-        /// The sync runs on a worker thread, so Close runs at once without waiting for the sync to
-        /// finish.
+        /// The sync runs on a worker thread that reports to this form, so the form closes when the
+        /// sync has finished (Sync_WorkCompleted), or at once when no sync started.
         /// </summary>
         private void SyncAndExitMenuItem_Click(object sender, EventArgs e)
         {
             LoginAndSync(true);
-            Close();
+            _closeAfterSync = _isSyncing;
+            if (!_closeAfterSync)
+            {
+                Close();
+            }
         }
 
         /// <summary>

@@ -23,8 +23,8 @@ namespace TorsaRio
 		private delegate void WriteHandler(string message, string newLineOrBlank);
 		private void Write(string message, string newLineOrBlank)
 		{
-			// Background threads marshal to the text box's thread, where the append is done.
-			if (Thread.CurrentThread.IsBackground)
+			// Other threads marshal to the text box's thread, where the append is done.
+			if (_textBox.InvokeRequired)
 			{
 				_textBox.Invoke(new WriteHandler(Write), message, newLineOrBlank);
 				return;

@@ -168,10 +168,10 @@ namespace TorsaRio.Entities
         private Task TouchNoUpdate(Business.Entities.Task gTask, DateTime timeStamp)
         {
             var task = (Task)gTask.OutlookTask;                     
-            // LastModified on the sync task is the UTC value, while ConvertTask stores local time;
-            // callers compare these values.
+            // LastModified keeps the instant, so the UTC value reads back as local time, as
+            // ConvertTask gives it. The stamp is written invariant, as SetTaskDateFromString reads it.
             var utcNow = timeStamp.ToUniversalTime();
-            string lastModString = utcNow.ToString(DateFormat);
+            string lastModString = utcNow.ToString(DateFormat, new DateTimeFormatInfo());
             gTask.LastModified = utcNow;
             SetProperty(task, LastModfied, lastModString);            
             return task;
