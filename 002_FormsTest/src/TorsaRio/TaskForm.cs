@@ -39,6 +39,7 @@ namespace TorsaRio
         NoListsControl _noListsControl;
         MoveUserControl _moveControl;
         bool _isClosing;
+        bool _closeAfterSync;
         List<Button> _pagingButtons;
 
         public Task SelectedTask { get { return _selectedTask; } }
@@ -177,9 +178,9 @@ namespace TorsaRio
         }
         /// <summary>
         /// Rebuilds one list's listbox for its current page. Any old entry under the same name is
-        /// replaced, and the paging buttons tagged with this list are dropped first so their
-        /// handlers do not pile up. Example: with 20 tasks per page and page 1, tasks 20..39 are
-        /// shown, with a "Previous" button above and a "Next" button only if more than 40 tasks
+        /// disposed and replaced, and the paging buttons tagged with this list are dropped first so
+        /// their handlers do not pile up. Example: with 20 tasks per page and page 1, tasks 20..39
+        /// are shown, with a "Previous" button above and a "Next" button only if more than 40 tasks
         /// exist.
         /// </summary>
         void InitListControl(TaskList taskList)
@@ -189,6 +190,7 @@ namespace TorsaRio
             // NameSafe.
             if (_listControls.ContainsKey(taskList.name))
             {
+                _listControls[taskList.name].Dispose();
                 _listControls.Remove(taskList.name);
             }
             lc.ClearControls();
@@ -650,6 +652,10 @@ namespace TorsaRio
             // state and the menu items come back.
             _isSyncing = false;
             EnableAll(true);
+            if (_closeAfterSync)
+            {
+                Close();
+            }
         }
         void Edit(Task task)
         {
@@ -942,9 +948,18 @@ namespace TorsaRio
             {
                 listName = GetCurrentListName(); 
                 TaskList tl = _root.GetListByName(listName);
+                bool hasNextPage = (_listPages[tl.NameSafe] + 1) * MobileContext.Config.MaxTasksPerPage < tl.child_entity.Count;
                 tl.AddTask(args.Task);
                 args.Task.Ordinal = tl.GetMaxOrdinal() + 100;
-                CheckTaskControl tc = InsertListControl(_currentListControl, args.Task);
+                if (hasNextPage)
+                {
+                    // The new task sorts last, so the last page is shown with it rather than laying
+                    // its row over this page's Next panel.
+                    _listPages[tl.NameSafe] = (tl.child_entity.Count - 1) / MobileContext.Config.MaxTasksPerPage;
+                    InitListControl(tl);
+                    SetTasksFromActiveList();
+                }
+                CheckTaskControl tc = GetControlByTask(args.Task) ?? InsertListControl(_currentListControl, args.Task);
                 tc.IsSelected = true;
                 SelectedTaskChanged(tc);
                 _outlook.InsertTask(args.Task, listName);
@@ -975,6 +990,7 @@ namespace TorsaRio
             {
                 SetRightOrLeftHanded();
             }
+            sf.Dispose();
             SetFontSize();
             SetBackgroundSyncer();
             EnableMenuItems();
@@ -1075,13 +1091,17 @@ namespace TorsaRio
         }
 
         /// <summary>
-        /// The sync runs on a worker thread, so Close runs at once without waiting for the sync to
-        /// finish.
+        /// The sync runs on a worker thread that reports to this form, so the form closes when the
+        /// sync has finished (Sync_WorkCompleted), or at once when no sync started.
         /// </summary>
         private void SyncAndExitMenuItem_Click(object sender, EventArgs e)
         {
             LoginAndSync(true);
-            Close();
+            _closeAfterSync = _isSyncing;
+            if (!_closeAfterSync)
+            {
+                Close();
+            }
         }
 
         /// <summary>
