@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
 using Business.Entities;
@@ -213,6 +215,52 @@ namespace Tests
             Assert.Equal(5, loaded.MaxTasksPerPage);
             Assert.Empty(new MobileOutlookApi().GetOutlookTasks().lists);
             Assert.False(File.Exists(Path.Combine(_dir, SyncHistory.FileName)));
+        }
+        [Fact]
+        public void ShadedButtonKeepsItsColoursThroughPaintAndRefresh()
+        {
+            using (var button = new ShadedButton { Color1 = Color.Red, Color2 = Color.Blue, ForeColor = Color.White })
+            using (var bitmap = new Bitmap(button.Width, button.Height))
+            using (var g = Graphics.FromImage(bitmap))
+            {
+                Call(button, "OnPaint", new PaintEventArgs(g, button.ClientRectangle));
+                button.Refresh();
+                Assert.Equal(new[] { Color.Red, Color.Blue, Color.White }, new[] { button.Color1, button.Color2, button.ForeColor });
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(1, 1).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void ControlsWithoutIconOrScrollingParentOrOpenFormDoNotThrow()
+        {
+            new ImageButton().Enabled = false;
+            var blinking = new ImageButton { BlinkOnClick = true };
+            blinking.Dispose();
+            Call(blinking, "Blink");
+            using (var form = new Form())
+            {
+                var row = new CheckTaskControl(new Task { name = "A" });
+                form.Controls.Add(row);
+                Call(row, "TextControl_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+            }
+            var server = new GoogleServer.Server(0, _dir);
+            server.Start();
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", server.Port);
+            try
+            {
+                // The error report is sent after its dialog was closed.
+                var errorForm = new ErrorForm(new SyncErrorPackage());
+                errorForm.Show();
+                errorForm.Close();
+                Call(errorForm, "SendReport");
+                Assert.Single(Directory.GetFiles(_dir, "PostError-*.xml"));
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = proxy;
+                server.Stop();
+            }
         }
     }
 }

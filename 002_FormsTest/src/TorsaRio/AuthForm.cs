@@ -176,7 +176,8 @@ namespace TorsaRio
       base.OnPaint(e);
       // The border is drawn one pixel inside, since the Width and Height edges lie outside the
       // form.
-      e.Graphics.DrawRectangle(new Pen(Color.Blue), 0, 0, this.Width - 1, this.Height - 1);
+      using (Pen pen = new Pen(Color.Blue))
+        e.Graphics.DrawRectangle(pen, 0, 0, this.Width - 1, this.Height - 1);
     }
 
     private void menuItem2_Click(object sender, EventArgs e)

@@ -130,8 +130,15 @@ namespace TorsaRio
 			{
 				_sendEx = ex;
 			}
-			// Completion touches controls, so it is marshalled to the UI thread.
-			Invoke(new ThreadStart(SendReport_Complete));
+			// Completion touches controls, so it is marshalled to the UI thread. A dialog closed
+			// meanwhile has nothing left to update.
+			try
+			{
+				Invoke(new ThreadStart(SendReport_Complete));
+			}
+			catch (InvalidOperationException)
+			{
+			}
 			Cursor.Current = Cursors.Default;
 		}
 
@@ -145,10 +152,12 @@ namespace TorsaRio
 		{
 			// Draws a two-pixel frame, grey outside and black inside, since the form has no border
 			// of its own.
-			var p = new Pen(Color.Black);
-			var pG = new Pen(Color.Gray);
-			e.Graphics.DrawRectangle(pG, 0, 0, Width - 1, Height - 1);
-			e.Graphics.DrawRectangle(p, 1,1, Width-2, Height-2);
+			using (var p = new Pen(Color.Black))
+			using (var pG = new Pen(Color.Gray))
+			{
+				e.Graphics.DrawRectangle(pG, 0, 0, Width - 1, Height - 1);
+				e.Graphics.DrawRectangle(p, 1,1, Width-2, Height-2);
+			}
 
 		}
 

@@ -75,13 +75,19 @@ namespace TorsaRio.UserControls
 
 		/// <summary>
 		/// Runs on a worker thread, so the picture update must be marshalled back to the UI thread
-		/// through Invoke.
+		/// through Invoke. A button closed meanwhile has no picture left to reset.
 		/// </summary>
 		private void Blink()
 		{
 			Thread.Sleep(300);
 			_hightlighted = false;
-			Invoke(new MethodInvoker(SetPicture));
+			try
+			{
+				Invoke(new MethodInvoker(SetPicture));
+			}
+			catch (System.InvalidOperationException)
+			{
+			}
 		}
 
 		public ImageButton(WelsaviaIcon icon)
@@ -96,6 +102,7 @@ namespace TorsaRio.UserControls
 		}
 		private void SetPicture()
 		{
+			if (Icon == null) return;
 			// Highlight wins over the disabled state, so a pressed disabled button still shows the
 			// highlighted image.
 			if (_hightlighted)

@@ -40,9 +40,6 @@ namespace TorsaRio.UserControls
 				{
 					_color2 = value;
 					_color2Pressed = LightenOrDarken(_color2);
-					// This resets both colours to gray defaults, so a value assigned to Color2
-					// does not persist.
-					InitColors();
 				}
 			}
 		}
@@ -99,11 +96,11 @@ namespace TorsaRio.UserControls
 
 			_color1Pressed = LightenOrDarken(Color1);
 			_color2Pressed = LightenOrDarken(Color2);
+			_inited = true;
 		}
 
 		public override void Refresh()
 		{
-			InitColors();
 			base.Refresh();
 		}
 
@@ -112,16 +109,16 @@ namespace TorsaRio.UserControls
 			this.Update();
 		}
 
-		static Color LightenOrDarken(Color color)
+		Color LightenOrDarken(Color color)
 		{
 			Color cretVal = Color.Black;
 			try
 			{
-				int contrast = 40;
+				int contrast = ButtonPressContrast;
 				int red, blue, green;
-				// Colours brighter than mid-grey are darkened by 40 per channel and darker ones
-				// lightened, each clamped to 0..255; gray 128,128,128 sums to exactly 384, so it
-				// lightens to 168.
+				// Colours brighter than mid-grey are darkened by the contrast (40 by default) per
+				// channel and darker ones lightened, each clamped to 0..255; gray 128,128,128 sums
+				// to exactly 384, so it lightens to 168.
 				if ((color.R + color.G + color.B) > (3 * 128))
 				{
 					red = color.R - contrast;
@@ -165,18 +162,21 @@ namespace TorsaRio.UserControls
 			// the extra pixel.
 			int hheight = this.Height / 2;
 
-			SolidBrush upper = new SolidBrush(c1);
-			SolidBrush lower = new SolidBrush(c2);
-			g.FillRectangle(upper, 0, 0, Width, hheight);
-			g.FillRectangle(lower, 0, hheight, Width, Height);
+			using (SolidBrush upper = new SolidBrush(c1))
+			using (SolidBrush lower = new SolidBrush(c2))
+			{
+				g.FillRectangle(upper, 0, 0, Width, hheight);
+				g.FillRectangle(lower, 0, hheight, Width, Height);
+			}
 
 			SizeF size = g.MeasureString(Text, this.Font);
 			Color textColor = this.ForeColor;
 			if (!this.Enabled)
 				textColor = Color.Gray;
-			g.DrawString(Text, this.Font, new SolidBrush(textColor),
-								 (this.Width - size.Width) / 2f,
-								 (this.Height - size.Height) / 2f);
+			using (SolidBrush textBrush = new SolidBrush(textColor))
+				g.DrawString(Text, this.Font, textBrush,
+									 (this.Width - size.Width) / 2f,
+									 (this.Height - size.Height) / 2f);
 		}
 
 		/// <summary>

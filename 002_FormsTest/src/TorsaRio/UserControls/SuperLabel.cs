@@ -137,7 +137,8 @@ namespace TorsaRio.UserControls
             {
                 if (widthChanged || _lines == null)
                 {
-                    _lines = Util.SplitInLines(this.Text, CreateGraphics(), this.Font, this.Width, out _lineHeight);
+                    using (Graphics g = CreateGraphics())
+                        _lines = Util.SplitInLines(this.Text, g, this.Font, this.Width, out _lineHeight);
                     numLines = _lines.Count;
                 }
             }
@@ -165,16 +166,17 @@ namespace TorsaRio.UserControls
             }
 
             // The bitmap is fully repainted on each redraw, so old text cannot show through.
-            _g.FillRectangle(new SolidBrush(this.BackColor), 0, 0, this.Width, this.Height);
+            using (var backBrush = new SolidBrush(this.BackColor))
+                _g.FillRectangle(backBrush, 0, 0, this.Width, this.Height);
             if (Text != string.Empty)
             {
                 int top = 0;
-                var foreBrush = new SolidBrush(this.ForeColor);
-                foreach (string line in _lines)
-                {                    
-                    _g.DrawString(line, Font, foreBrush, 0, top);
-                    top += _lineHeight;
-                }
+                using (var foreBrush = new SolidBrush(this.ForeColor))
+                    foreach (string line in _lines)
+                    {
+                        _g.DrawString(line, Font, foreBrush, 0, top);
+                        top += _lineHeight;
+                    }
             }
             _isRedrawing = false;
 

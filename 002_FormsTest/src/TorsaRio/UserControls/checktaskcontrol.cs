@@ -313,7 +313,8 @@ namespace TorsaRio.UserControls
 			if (DisableAll)
 				return;
 			Control parentControl = this.Parent.Parent;
-			_clickBeginY = parentControl.Location.Y;
+			if (parentControl != null)
+				_clickBeginY = parentControl.Location.Y;
 		}
 
 		private void OnSelected()
