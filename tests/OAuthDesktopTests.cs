@@ -138,11 +138,16 @@ namespace Tests
             var recorder = new ErrorRecorder();
             ErrorForm.DefaultDialogGateway = recorder;
             Exception failure = null;
+            var boxes = new List<string>();
             var ui = new Thread(() =>
             {
                 var host = new Form();
                 var uc = new FormsTest.UserControls.OAuthStateUserControl();
                 host.Controls.Add(uc);
+                // Closes and notes the message boxes that the editor's errors open on this thread.
+                var closer = new System.Windows.Forms.Timer { Interval = 200 };
+                closer.Tick += (s, e) => { foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired && f != host && !(f is FormsTest.Forms.TaskEditor)).ToArray()) { boxes.Add(f.Text); f.Close(); } };
+                closer.Start();
                 host.Shown += (s, e) =>
                 {
                     try
@@ -174,10 +179,17 @@ namespace Tests
                         grid.Rows.RemoveAt(1);
                         edit(1, 1, "N3");
                         Assert.Equal(new[] { "N3", "R1" }, ServerTasks(firstTitle).OrderBy(t => t));
+                        // Ticking a new row before naming it, deleting a row by double-click.
+                        edit(2, 0, true);
+                        edit(2, 1, "N4");
+                        typeof(TaskListUserControl).GetMethod("TaskListGridView_CellDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tabs.TabPages[0].Controls[0], new object[] { grid, new DataGridViewCellEventArgs(2, 0) });
+                        edit(0, 1, "N5");
+                        Assert.Equal(new[] { "N4", "N5" }, ServerTasks(firstTitle).OrderBy(t => t));
 
                         name.Text = "Gamma";
                         Field<Button>(ed, "CreateListButton").PerformClick();
                         Assert.NotNull(ServerTasks("Gamma"));
+                        Assert.Equal("Gamma", tabs.TabPages[2].Text);
 
                         tabs.SelectedIndex = 1;
                         name.Text = "Beta";
@@ -191,13 +203,21 @@ namespace Tests
 
                         Field<Button>(ed, "DelListbutton").PerformClick();
                         Assert.DoesNotContain(_server.Data.Lists, l => l.Title == "Beta");
-                        Assert.Single(tabs.TabPages.Cast<TabPage>());
+                        Assert.Equal(2, tabs.TabPages.Count);
+
+                        // A rename that the server refuses is shown, and the tab keeps its name.
+                        _server.Data.AccessTokens.Clear();
+                        tabs.SelectedIndex = 1;
+                        name.Text = "Delta";
+                        Field<Button>(ed, "RenameListButton").PerformClick();
+                        Assert.Equal("Gamma", tabs.TabPages[1].Text);
                         ed.Close();
                     }
                     catch (Exception ex)
                     {
                         failure = ex;
                     }
+                    closer.Dispose();
                     host.Close();
                 };
                 System.Windows.Forms.Application.Run(host);
@@ -215,7 +235,8 @@ namespace Tests
             }
             if (failure != null)
                 throw new Exception("Editor step failed", failure);
-            Assert.Empty(recorder.Shown);
+            Assert.Contains("401", recorder.Shown.Single());
+            Assert.Empty(boxes);
             // Closing the editor deletes no task that it showed.
             Assert.Single(ServerTasks(firstTitle));
         }

@@ -54,8 +54,9 @@ namespace FormsTest
             {
                 if (e.ColumnIndex == 2)
                 {
-                    Task task = _tasks.child_entity[e.RowIndex];
-                    Context.Session.GoogleApi.DeleteTask(task);
+                    // Removing the row deletes its task, from the list and at Google, in
+                    // TaskListGridView_RowsRemoved.
+                    TaskListGridView.Rows.RemoveAt(e.RowIndex);
                 }
             }
             catch (Exception ex)
@@ -81,9 +82,12 @@ namespace FormsTest
             }
             try
             {
-                // A row past the tasks is one the user added.
-                if (e.RowIndex >= _tasks.child_entity.Count && e.ColumnIndex == 1)
+                // A row past the tasks is one the user added; it becomes a task once it has a
+                // name, and the empty new-row placeholder is none.
+                if (e.RowIndex >= _tasks.child_entity.Count)
                 {
+                    if (e.ColumnIndex != 1 || TaskListGridView.Rows[e.RowIndex].IsNewRow)
+                        return;
 
                     String name = (String)TaskListGridView.Rows[e.RowIndex].Cells[1].Value;
                     Task task = new Task();

@@ -69,9 +69,16 @@ namespace FormsTest.Forms
                     return;
                 }
 
-                // The new list is not added to the tabs or to _taskLists.
+                // Once created remotely, the new list gets its tab and joins _taskLists, so the name
+                // check above finds it.
                 list = new TaskList(name);
                 Context.Session.GoogleApi.CreateList(list);
+                var page = new TabPage(list.name);
+                var uc = new TaskListUserControl(list);
+                uc.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+                page.Controls.Add(uc);
+                tabControl1.TabPages.Add(page);
+                _taskLists.Add(list);
             }
             catch (Exception ex)
             {
@@ -81,22 +88,29 @@ namespace FormsTest.Forms
 
         private void RenameListButton_Click(object sender, EventArgs e)
         {
-            var name = ListNameTextBox.Text;
-            var list = _root.GetListByName(name);
-            
-            // Refuses a target name that is already in use by another list.
-            if (list != null)
+            try
             {
-                MessageBox.Show(name + " already exists.");
-                return;
+                var name = ListNameTextBox.Text;
+                var list = _root.GetListByName(name);
+                
+                // Refuses a target name that is already in use by another list.
+                if (list != null)
+                {
+                    MessageBox.Show(name + " already exists.");
+                    return;
+                }
+
+                // With no tabs, SelectedTab is null; the resulting exception is caught and shown.
+                var currentName = tabControl1.SelectedTab.Text;
+                list = _root.GetListByName(currentName);
+                Context.Session.GoogleApi.RenameList(list, name);
+                // The tab text changes only after the remote rename returns.
+                tabControl1.SelectedTab.Text = name;
             }
-
-            var currentName = tabControl1.SelectedTab.Text;
-            list = _root.GetListByName(currentName);
-            Context.Session.GoogleApi.RenameList(list, name);
-            // The tab text changes only after the remote rename returns.
-            tabControl1.SelectedTab.Text = name;
-
+            catch (Exception ex)
+            {
+                CommonDialogs.ShowError(ex);
+            }
         }
 
         private void TransactionalCheckBox_CheckedChanged(object sender, EventArgs e)
