@@ -420,6 +420,14 @@ namespace Tests
             doc.Save(store);
             OutlookFolderList folders = Context.Session.OutlookApi.GetFolders();
             Assert.Equal(new[] { "Tasks", "Projects" }, folders.Select(f => f.Name));
+            // The settings window's folder list: with no folder stored, the first loaded one is chosen before the views hear of it.
+            var model = new FormsTest.ViewModels.ConfigModel(Config);
+            OutlookFolder told = null;
+            var changed = new ManualResetEvent(false);
+            model.PropertyChanged += (s, e) => { if (e.PropertyName == "FolderToSync") { told = model.FolderToSync; changed.Set(); } };
+            model.LoadFoldersAsync();
+            Assert.True(changed.WaitOne(10000));
+            Assert.Same(model.FoldersToSync[0], told);
             Config.FolderToSync = folders[0];
             AddOutlookTask("Plan", "Work");
             Run(new SyncBatchAction());
@@ -443,6 +451,19 @@ namespace Tests
             Assert.Empty(SyncHistory.GetInstance().Pairs);
             plan = Outlook.GetFolderFromID("PROJECTS", null).Items.OfType<TaskItem>().Single();
             Assert.Equal("", plan.UserProperties.Find("GoogleTaskId", true).Value);
+        }
+
+        [Fact]
+        public void CopyWithNoActionSelectedCopiesNothing()
+        {
+            Exception error = null;
+            Context.DummyLabel.Invoke((MethodInvoker)(() =>
+            {
+                var form = new SyncForm(new SyncBatchAction(true));
+                error = Record.Exception(() => typeof(SyncForm).GetMethod("copyToolStripMenuItem_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty }));
+                form.Dispose();
+            }));
+            Assert.Null(error);
         }
 
         [Fact]

@@ -1076,8 +1076,9 @@ namespace FormsTest
         private void copyToolStripMenuItem_Click(object sender, EventArgs e)
         {
             DataObject dataObject = this.ActionGridView.GetClipboardContent();
-            //Place the data object in the Clipboard
-            Clipboard.SetDataObject(dataObject, true);
+            //Place the data object in the Clipboard; with no cells selected there is nothing to copy
+            if (dataObject != null)
+                Clipboard.SetDataObject(dataObject, true);
         }
 
         private void LogButton_Click(object sender, EventArgs e)

@@ -159,7 +159,6 @@ namespace FormsTest.ViewModels
 
         void FoldersToSync_LoadComplete(object sender, EventArgs e)
         {
-            PropertyHasChanged(FolderToSyncProperty.Name);
             _config.FoldersToSync = FoldersToSync;
 
             // With no stored folder, the first loaded folder becomes the selection. If the list is
@@ -172,6 +171,8 @@ namespace FormsTest.ViewModels
             {
                 SelectFolderByConfigProperty();
             }
+            // Raised once the selection is set, so bound views read the chosen folder.
+            PropertyHasChanged(FolderToSyncProperty.Name);
         }
 
         private void SelectFolderByConfigProperty()
