@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -31,9 +32,16 @@ namespace FormsTest.Logic
             for(int i = 0; i < _times; i ++)
             {
                 Thread.Sleep(_ms);
-                // Invoke blocks this worker thread until BringToFront has run on the UI thread,
-                // and it throws once the form's handle is gone.
-                _form.Invoke(new MethodInvoker(_form.BringToFront));
+                // Invoke blocks this worker thread until BringToFront has run on the UI thread.
+                // Once the form is closed or disposed it throws, and the remaining passes end.
+                try
+                {
+                    _form.Invoke(new MethodInvoker(_form.BringToFront));
+                }
+                catch (InvalidOperationException)
+                {
+                    return;
+                }
             }
         }
 

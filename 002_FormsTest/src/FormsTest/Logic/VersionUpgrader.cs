@@ -30,7 +30,7 @@ namespace FormsTest.Logic
                 officeName = "UnknownOutlookVersion-" + Context.GetOutlookVersionString();
             }
 
-            string downloadUrl = "http://www.product-site.example/files/{0}/newest/TorsaRio.msi";
+            string downloadUrl = "https://www.product-site.example/files/{0}/newest/TorsaRio.msi";
             downloadUrl = string.Format(downloadUrl, officeName);
 
             Process.Start(downloadUrl);
