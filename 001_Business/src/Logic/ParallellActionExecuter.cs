@@ -88,6 +88,17 @@ namespace Business.Logic
 
         void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // Worker_DoWork catches every exception into Result, so an error usually arrives here
+            // through Result rather than through Error.
+            var error = e.Error;
+            if (e.Result is Exception)
+                error = e.Result as Exception;
+
+            // The error is recorded before the slot is freed, so Execute, which returns once no slot
+            // is taken, sees it.
+            if (error != null)
+                _error = error;
+
             lock (_sync)
             {
                 // Frees the slot that WaitAndReserveWorker reserved for this worker.
@@ -100,19 +111,10 @@ namespace Business.Logic
 
             Trace.WriteLine(" >COMPLETED #" + (_currentCount + 1) + ", "+e.Result);
 
-            // Worker_DoWork catches every exception into Result, so an error usually arrives here
-            // through Result rather than through Error.
-            var error = e.Error;
-            if (e.Result is Exception)
-                error = e.Result as Exception;
-
             if (error != null)
             {
                 Trace.WriteLine("  --" + error.Message);
             }
-
-            if (error != null)
-                _error = error;
         }
 
         void Worker_DoWork(object sender, DoWorkEventArgs e)
